@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no members.
+/// </summary>
+public class WebGLAdManager : MonoBehaviour
+{
+   
+
+   
+}
