@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Xml.Schema;
+using DalraVo.IAP;
 /// <summary>
 /// Singleton MonoBehaviour that drives ironSource interstitial and rewarded ads, keeps the wait
 /// timers between them and sends every ad event to three analytics sinks.

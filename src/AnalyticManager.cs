@@ -225,7 +225,7 @@ public static class AnalyticManager
 		});
 	}
 
-	public static void LogUI_PopupEvent(string screenType, string extra)
+	public static void LogUI_PopupEvent(string screenType, string extra = "")
 	{
 		Dictionary<string, object> logParams = new Dictionary<string, object>
 		{

@@ -19,7 +19,7 @@ public class FirstScreen : MonoBehaviour
   public static void StartGame()
   {
     
-    UIScreenController.Instance.ChangeCanvas(UIScreenType.None);
+    UIScreenController.Instance.ChangeCanvas(UIScreenType.None, null);
     UIScreenController.Instance.TutorialPopup.ShowPopup();
   }
 

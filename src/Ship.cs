@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using lorbevia;
 using TMPro;
 using System.Linq;
 
@@ -648,11 +647,11 @@ public class Ship : MonoBehaviour
 
             if (missile.HasOwner)
             {
-                if (missile.Mode == MissileMode.Simple)
+                if (missile.Mode == Missile.MissileMode.Targeted)
                 {
                     missile.Owner.AddPoint(GameManager.Instance.Values.PointByTargetedHit);
                 }
-                else if (missile.Mode == MissileMode.Simple)
+                else if (missile.Mode == Missile.MissileMode.Aimless)
                 {
                     missile.Owner.AddPoint(GameManager.Instance.Values.PointByAimlessHit);
                 }

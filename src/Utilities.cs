@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Utilities
+public static class Utilities
 {
 	//---- Static variables ----/
 	public static readonly Vector2 v2_zero = Vector2.zero;
@@ -25,7 +25,7 @@ public class Utilities
 		return new Vector2(Mathf.Cos(Mathf.Deg2Rad * angle), Mathf.Sin(Mathf.Deg2Rad * angle));
 	}
 
-	public static Vector2 Rotate(Vector2 rotationVector, float degrees)
+	public static Vector2 Rotate(this Vector2 rotationVector, float degrees)
 	{
 		float sin = Mathf.Sin(degrees * Mathf.Deg2Rad);
 		float cos = Mathf.Cos(degrees * Mathf.Deg2Rad);

@@ -1,0 +1,5 @@
+// What an AnalogController stick drives; the serialized default is Movement.
+public enum AnalogType
+{
+    Movement
+}

@@ -1,0 +1,203 @@
+using System;
+using UnityEngine;
+
+namespace DalraVo.Crosspromotion
+{
+    // The cross-promotion server's wire format: field names are the JSON keys JsonUtility writes
+    // and reads. Requests and replies travel as {"data":"<encrypted JSON>"}.
+    [Serializable]
+    public class Data
+    {
+        public string data;
+    }
+
+    [Serializable]
+    public class CrossPromotionActionMeta
+    {
+        public string udid;
+        public string platform;
+        public string advertising_id;
+        public string bundle_id;
+        public int session_id;
+        public string sdk_version;
+        public string os_version;
+        public string device;
+        public string connection_type;
+        public string app_version;
+        public int app_build;
+        public string engine_version;
+        public long client_ts;
+
+        public CrossPromotionActionMeta(string udid, string platform, string advertising_id, string bundle_id, int session_id, string sdk_version, string os_version, string device, string connection_type, string app_version, int app_build, string engine_version, long client_ts)
+        {
+            this.udid = udid;
+            this.platform = platform;
+            this.advertising_id = advertising_id;
+            this.bundle_id = bundle_id;
+            this.session_id = session_id;
+            this.sdk_version = sdk_version;
+            this.os_version = os_version;
+            this.device = device;
+            this.connection_type = connection_type;
+            this.app_version = app_version;
+            this.app_build = app_build;
+            this.engine_version = engine_version;
+            this.client_ts = client_ts;
+        }
+
+        public void SetValues(int session_id, string connection_type, long client_ts)
+        {
+            this.session_id = session_id;
+            this.connection_type = connection_type;
+            this.client_ts = client_ts;
+        }
+    }
+
+    // An ad request: {"action":"REQUEST","meta":{...},"placement":{"position":"CENTER_LEFT"}}.
+    [Serializable]
+    public class CrossPromotionRequestAction
+    {
+        public string action;
+        public CrossPromotionActionMeta meta;
+        public CrossPromotionActionPlacement placement;
+
+        public CrossPromotionRequestAction(string action, CrossPromotionActionMeta meta, CrossPromotionActionPlacement placement)
+        {
+            this.action = action;
+            this.meta = meta;
+            this.placement = placement;
+        }
+    }
+
+    [Serializable]
+    public class CrossPromotionActionPlacement
+    {
+        public string position;
+
+        public CrossPromotionActionPlacement(string position)
+        {
+            this.position = position;
+        }
+    }
+
+    // A click report: {"action":"CLICK","meta":{...},"data":{"req_id":..,"strategy":{..},"campaign":{..}}}.
+    [Serializable]
+    public class CrossPromotionClickAction
+    {
+        public string action;
+        public CrossPromotionActionMeta meta;
+        public CrossPromotionActionData data;
+
+        public CrossPromotionClickAction(string action, CrossPromotionActionMeta meta, CrossPromotionActionData data)
+        {
+            this.action = action;
+            this.meta = meta;
+            this.data = data;
+        }
+    }
+
+    [Serializable]
+    public class CrossPromotionActionData
+    {
+        public string req_id;
+        public CrossPromotionActionStrategy strategy;
+        public CrossPromotionActionCampaign campaign;
+
+        public CrossPromotionActionData(string req_id, CrossPromotionActionStrategy strategy, CrossPromotionActionCampaign campaign)
+        {
+            this.req_id = req_id;
+            this.strategy = strategy;
+            this.campaign = campaign;
+        }
+    }
+
+    [Serializable]
+    public class CrossPromotionActionStrategy
+    {
+        public string id;
+        public string version;
+
+        public CrossPromotionActionStrategy(string id, string version)
+        {
+            SetData(id, version);
+        }
+
+        public void SetData(string id, string version)
+        {
+            this.id = id;
+            this.version = version;
+        }
+    }
+
+    [Serializable]
+    public class CrossPromotionActionCampaign
+    {
+        public string id;
+        public string version;
+
+        public CrossPromotionActionCampaign(string id, string version)
+        {
+            SetData(id, version);
+        }
+
+        public void SetData(string id, string version)
+        {
+            this.id = id;
+            this.version = version;
+        }
+    }
+
+    // Every reply carries a status: "FILL" for an ad, anything else (such as "NO_FILL") for none.
+    [Serializable]
+    public class CrossPromotionResponse
+    {
+        public string status;
+    }
+
+    [Serializable]
+    public class CrossPromotionFillResponse : CrossPromotionResponse
+    {
+        public string req_id;
+        public CrossPromotionActionStrategy strategy;
+        public CrossPromotionCampaign campaign;
+        public CrossPromotionProject project;
+    }
+
+    [Serializable]
+    public class CrossPromotionCampaign
+    {
+        public string id;
+        public string version;
+        public string image_url;
+    }
+
+    [Serializable]
+    public class CrossPromotionProject
+    {
+        public string store_url;
+    }
+
+    // The body of a 4xx reply.
+    [Serializable]
+    public class CrossPromotionErrorResponse
+    {
+        public string code;
+        public int status;
+        public string message;
+    }
+
+    // A loaded ad: the fill reply, its downloaded image, and whether it has been shown.
+    public class CrossPromotionResult
+    {
+        public CrossPromotionFillResponse response;
+        public Texture2D texture;
+        public bool showed;
+
+        public CrossPromotionResult(CrossPromotionFillResponse response, Texture2D texture, bool showed)
+        {
+            this.response = response;
+            this.texture = texture;
+            this.showed = showed;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+// A tab of the tuning screen as TestSettingTabManager drives it.
+public interface ITestSettingTab
+{
+    void Initialize(int tabIndex, Values values);
+    void SetValues();
+    void Save();
+    void Reset();
+    void ShowPanel();
+    void HidePanel();
+    bool Validate(out string error);
+}

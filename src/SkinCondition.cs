@@ -1,0 +1,14 @@
+// The goal a Condition skin waits for; SkinCollection.conditionLabelTexts holds the label of each.
+public enum SkinCondition
+{
+    Kill,
+    Survive,
+    TotalKill,
+    ComeBackTomorrow,
+    DailyPlay,
+    WatchAd,
+    ReviveXTimes,
+    PlayXTimes,
+    Score,
+    StartStronger
+}

@@ -1,0 +1,8 @@
+// The social page whose first visit unlocks a Platform skin.
+public enum SkinPlatform
+{
+    Facebook,
+    Twitter,
+    Instagram,
+    Youtube
+}

@@ -1,0 +1,7 @@
+// How a skin is unlocked: Multiple (always open, colour variants), Condition (a goal), Platform (a social page).
+public enum SkinType
+{
+    Multiple,
+    Condition,
+    Platform
+}

@@ -1,0 +1,13 @@
+// The screens UIScreenController switches between; None hides them all.
+public enum UIScreenType
+{
+    None,
+    First,
+    Menu,
+    Game,
+    Death,
+    Screenshot,
+    Skin,
+    Congrats,
+    Revive
+}

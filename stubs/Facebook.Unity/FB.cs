@@ -1,0 +1,124 @@
+// Stand-in for the Facebook SDK for Unity: init, app activation, app events and purchases recorded, app links from a setting.
+using System;
+using System.Collections.Generic;
+
+namespace Facebook.Unity
+{
+    public delegate void InitDelegate();
+
+    public delegate void FacebookDelegate<T>(T result) where T : IResult;
+
+    public interface IResult
+    {
+        string Error { get; }
+        string RawResult { get; }
+    }
+
+    public interface IAppLinkResult : IResult
+    {
+        string Url { get; }
+        string TargetUrl { get; }
+        string Ref { get; }
+        IDictionary<string, object> Extras { get; }
+    }
+
+    sealed class AppLinkResult : IAppLinkResult
+    {
+        public string Url { get; set; }
+        public string TargetUrl { get; set; }
+        public string Ref { get; set; }
+        public IDictionary<string, object> Extras { get; set; } = new Dictionary<string, object>();
+        public string Error { get; set; }
+        public string RawResult { get; set; }
+
+        public static AppLinkResult For(string url)
+        {
+            return new AppLinkResult { Url = url, TargetUrl = url, RawResult = url == null ? "{}" : "{\"url\":\"" + url + "\"}" };
+        }
+    }
+
+    public static class FB
+    {
+        public static bool IsInitialized { get; internal set; }
+
+        public static void Init(InitDelegate onInitComplete = null)
+        {
+            FacebookStandIn.InitCalls++;
+            SdkLoop.Later(() =>
+            {
+                IsInitialized = true;
+                onInitComplete?.Invoke();
+            }, 2);
+        }
+
+        public static void ActivateApp()
+        {
+            FacebookStandIn.Record("fb_mobile_activate_app", null, null);
+        }
+
+        public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
+        {
+            FacebookStandIn.Record(logEvent, valueToSum, parameters);
+        }
+
+        public static void LogPurchase(float logPurchase, string currency = null, Dictionary<string, object> parameters = null)
+        {
+            var p = parameters == null ? new Dictionary<string, object>() : new Dictionary<string, object>(parameters);
+            p["fb_currency"] = currency ?? "USD";
+            FacebookStandIn.Record("fb_mobile_purchase", logPurchase, p);
+        }
+
+        public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback)
+        {
+            string url = FacebookStandIn.AppLink;
+            SdkLoop.Later(() => callback?.Invoke(AppLinkResult.For(url)));
+        }
+
+        public static class Mobile
+        {
+            public static void FetchDeferredAppLinkData(FacebookDelegate<IAppLinkResult> callback)
+            {
+                string url = FacebookStandIn.DeferredAppLink;
+                SdkLoop.Later(() => callback?.Invoke(AppLinkResult.For(url)));
+            }
+        }
+    }
+
+    public static class FacebookStandIn
+    {
+        public class LoggedEvent
+        {
+            public string Name;
+            public float? ValueToSum;
+            public Dictionary<string, object> Parameters;
+            public bool BeforeInit;
+        }
+
+        public static string AppLink;
+        public static string DeferredAppLink;
+        public static int InitCalls;
+        public static readonly List<LoggedEvent> Events = new List<LoggedEvent>();
+
+        static FacebookStandIn()
+        {
+            UnityEngine.Engine.Resetting += () =>
+            {
+                AppLink = DeferredAppLink = null;
+                InitCalls = 0;
+                Events.Clear();
+                FB.IsInitialized = false;
+            };
+        }
+
+        internal static void Record(string name, float? value, Dictionary<string, object> parameters)
+        {
+            Events.Add(new LoggedEvent
+            {
+                Name = name,
+                ValueToSum = value,
+                Parameters = parameters == null ? new Dictionary<string, object>() : new Dictionary<string, object>(parameters),
+                BeforeInit = !FB.IsInitialized
+            });
+        }
+    }
+}
