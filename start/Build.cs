@@ -186,6 +186,22 @@ namespace Host
             throw new ArgumentException("the scene holds no " + typeof(T).Name + " " + name);
         }
 
+        // Runs scene set-up once at the first frame's Start, after every Awake of the loaded scene has run.
+        public static void AtStart(GameObject go, Action action)
+        {
+            Add<Starter>(go).Actions += action;
+        }
+
+        public class Starter : MonoBehaviour
+        {
+            public Action Actions;
+
+            void Start()
+            {
+                Actions?.Invoke();
+            }
+        }
+
         // A scriptable asset in its plainest form: src/Assets/<file>.json read over a new instance, once per engine run.
         public static T Asset<T>(string file) where T : ScriptableObject
         {

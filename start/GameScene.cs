@@ -1,4 +1,4 @@
-// The host's builder for scene 1, the game: the world, the UI and the services, then the references between them.
+// The host's builder for scene 1, the game: the world, the services and the UI (services wake first: skin cards read them), then the references between them.
 namespace Host
 {
     public static partial class Scenes
@@ -6,8 +6,8 @@ namespace Host
         public static void Game()
         {
             BuildGameWorld();
-            BuildGameUi();
             BuildGameServices();
+            BuildGameUi();
             LinkGameWorld();
             LinkGameUi();
             LinkGameServices();

@@ -1,6 +1,6 @@
 // The host: plays the engine's part for the game's two scenes and reads the player's touches as typed commands.
 using System;
-using System.IO;
+using System.Globalization;
 using UnityEngine;
 
 namespace Host
@@ -31,6 +31,7 @@ namespace Host
         // Starts the engine on scene 0 with the given settings, as the player's device would.
         public static void Start(Settings settings)
         {
+            CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
             Engine.Reset();
             settings.Apply();
             Engine.RegisterScene(0, Scenes.Tuning);

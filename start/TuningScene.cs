@@ -29,53 +29,7 @@ namespace Host
             var settingItem = Build.Add<TestSettingItem>(row, "Toggle", rowToggle, "LabelText", Build.Label("Label", rowToggle.transform));
             Build.Add<NamedByLabel>(rowToggle.gameObject, "Label", settingItem.LabelText);
 
-            GameObject canvas = Root("Canvas");
-            GameObject tuning = Build.Ui("Tuning", canvas.transform);
-            Transform tabs = Build.Ui("Tabs", tuning.transform).transform;
-            Transform pages = Build.Ui("Pages", tuning.transform).transform;
-            Transform page;
-            var ship = Tab<TestShipSettingsTab>("Ship", tabs, pages, out page);
-            var missile = Tab<TestMissileSettingsTab>("Missile", tabs, pages, out page);
-            missile.MissileMovementDataItemContainer = Rows<TestMissileMovementSettingItem>("Movements", "Movement", values.MissileMovementDatas.Length, page);
-            var ai = Tab<TestAISettingsTab>("AI", tabs, pages, out page);
-            ai.AiLevelSettingsItemContainer = Rows<TestAiLevelSettingItem>("AiLevels", "AiLevel", values.AiLevelDatas.Length, page);
-            Tab<TestMapSettingsTab>("Map", tabs, pages, out page);
-            Tab<TestPowerUpSettingsTab>("PowerUp", tabs, pages, out page);
-            Tab<TestCameraSettingsTab>("Camera", tabs, pages, out page);
-            Tab<TestScoreSettingTab>("Score", tabs, pages, out page);
-            var levelUp = Tab<TestLevelUpSettingsTab>("LevelUp", tabs, pages, out page);
-            levelUp.LevelHardnessSettingItemContainer = Rows<TestLevelHardnessSettingItem>("LevelHardness", "Hardness", values.LevelHardnessDataList.Length, page);
-            Tab<TestGeneralSettingsTab>("General", tabs, pages, out page);
-            missile.TestShipSettingsTab = ship;
-            missile.TestAISettingsTab = ai;
-
-            Transform buttons = Build.Ui("Buttons", tuning.transform).transform;
-            Build.Add<TestSettingTabManager>(tuning, "ValuesData", values,
-                "ShareButton", Build.Button("Share", buttons, "Share"),
-                "ResetButton", Build.Button("Reset", buttons, "Reset"),
-                "SaveButton", Build.Button("Save", buttons, "Save"),
-                "PlayButton", Build.Button("Play", buttons, "Play"),
-                "LoadButton", Build.Button("Load", buttons, "Load"),
-                "DeleteButton", Build.Button("Delete", buttons, "Delete"));
-
-            // The classic panel and the cross-promotion test panel, each opened from its own button.
-            GameObject classic = Build.Ui("ClassicPanel", canvas.transform, false);
-            var testManager = Build.Add<TestManager>(classic, "ValuesData", values);
-            Controls(testManager, classic.transform);
-            Build.Set(testManager,
-                "ShareButton", Build.Button("Share", classic.transform, "Share"),
-                "ResetButton", Build.Button("Reset", classic.transform, "Reset"),
-                "SavePlayButton", Build.Button("SavePlay", classic.transform, "Save & Play"),
-                "PlayButton", Build.Button("Play", classic.transform, "Play"));
-            Switch(Build.Button("Classic", buttons, "Classic"), tuning, classic);
-
-            GameObject cross = Build.Ui("CrossTestPanel", canvas.transform, false);
-            var crossTest = Build.Add<CrossTest>(cross);
-            Controls(crossTest, cross.transform);
-            crossTest.SendButton = Build.Button("Send", cross.transform, "Send");
-            Switch(Build.Button("CrossTest", buttons, "CrossTest"), tuning, cross);
-
-            // Popups go live first, so the tab manager's Awake can already report errors through them.
+            // The popups come first, so their manager is awake when the tab manager's Awake reports an error through it.
             GameObject popups = Root("PopupCanvas");
             Transform panel;
             var message = Popup<TestMessagePopup>("MessagePopup", popups, "OK", out panel);
@@ -109,15 +63,64 @@ namespace Host
 
             Build.Add<TestPopupManager>(popups, "TestMessagePopup", message, "TestLoadSettingPopup", load,
                 "TestSaveSettingPopup", save, "TestVerifyActionPopup", verify, "TestDeleteSettingPopup", delete);
+
+            GameObject canvas = Root("Canvas");
+            GameObject tuning = Build.Ui("Tuning", canvas.transform);
+            Transform tabs = Build.Ui("Tabs", tuning.transform).transform;
+            Transform pages = Build.Ui("Pages", tuning.transform).transform;
+            Transform page;
+            var ship = Tab<TestShipSettingsTab>("Ship", tabs, pages, out page);
+            var missile = Tab<TestMissileSettingsTab>("Missile", tabs, pages, out page);
+            missile.MissileMovementDataItemContainer = Rows<TestMissileMovementSettingItem>("Movements", "Movement", values.MissileMovementDatas.Length, page);
+            var ai = Tab<TestAISettingsTab>("AI", tabs, pages, out page);
+            ai.AiLevelSettingsItemContainer = Rows<TestAiLevelSettingItem>("AiLevels", "AiLevel", values.AiLevelDatas.Length, page);
+            Tab<TestMapSettingsTab>("Map", tabs, pages, out page);
+            Tab<TestPowerUpSettingsTab>("PowerUp", tabs, pages, out page);
+            Tab<TestCameraSettingsTab>("Camera", tabs, pages, out page);
+            Tab<TestScoreSettingTab>("Score", tabs, pages, out page);
+            var levelUp = Tab<TestLevelUpSettingsTab>("LevelUp", tabs, pages, out page);
+            levelUp.LevelHardnessSettingItemContainer = Rows<TestLevelHardnessSettingItem>("LevelHardness", "Hardness", values.LevelHardnessDataList.Length, page);
+            Tab<TestGeneralSettingsTab>("General", tabs, pages, out page);
+            missile.TestShipSettingsTab = ship;
+            missile.TestAISettingsTab = ai;
+
+            // Every page is live while the tabs collect their rows in Awake; from the first frame only the open tab's page shows.
+            Build.AtStart(tuning, () =>
+            {
+                for (int i = 1; i < pages.childCount; i++)
+                {
+                    pages.GetChild(i).gameObject.SetActive(false);
+                }
+            });
+
+            Transform buttons = Build.Ui("Buttons", tuning.transform).transform;
+            Build.Add<TestSettingTabManager>(tuning, "ValuesData", values,
+                "ShareButton", Build.Button("Share", buttons, "Share"),
+                "ResetButton", Build.Button("Reset", buttons, "Reset"),
+                "SaveButton", Build.Button("Save", buttons, "Save"),
+                "PlayButton", Build.Button("Play", buttons, "Play"),
+                "LoadButton", Build.Button("Load", buttons, "Load"),
+                "DeleteButton", Build.Button("Delete", buttons, "Delete"));
+
+            // The classic panel and the cross-promotion test panel, each opened from its own button.
+            GameObject classic = Build.Ui("ClassicPanel", canvas.transform, false);
+            var testManager = Build.Add<TestManager>(classic, "ValuesData", values);
+            Controls(testManager, classic.transform);
+            Build.Set(testManager,
+                "ShareButton", Build.Button("Share", classic.transform, "Share"),
+                "ResetButton", Build.Button("Reset", classic.transform, "Reset"),
+                "SavePlayButton", Build.Button("SavePlay", classic.transform, "Save & Play"),
+                "PlayButton", Build.Button("Play", classic.transform, "Play"));
+            Switch(Build.Button("Classic", buttons, "Classic"), tuning, classic);
+
+            GameObject cross = Build.Ui("CrossTestPanel", canvas.transform, false);
+            var crossTest = Build.Add<CrossTest>(cross);
+            Controls(crossTest, cross.transform);
+            crossTest.SendButton = Build.Button("Send", cross.transform, "Send");
+            Switch(Build.Button("CrossTest", buttons, "CrossTest"), tuning, cross);
+
             popups.SetActive(true);
             canvas.SetActive(true);
-            foreach (var e in Engine.Errors) System.Console.WriteLine("DBG " + e);
-
-            // Every page is live while the tabs collect their rows in Awake; then only the open tab's page stays shown.
-            for (int i = 1; i < pages.childCount; i++)
-            {
-                pages.GetChild(i).gameObject.SetActive(false);
-            }
         }
 
         static GameObject Root(string name)

@@ -10,13 +10,5 @@ namespace Host
         static void LinkGameUi()
         {
         }
-
-        static void BuildGameServices()
-        {
-        }
-
-        static void LinkGameServices()
-        {
-        }
     }
 }

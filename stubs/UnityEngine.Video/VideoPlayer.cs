@@ -26,7 +26,6 @@ namespace UnityEngine.Video
         public delegate void EventHandler(VideoPlayer source);
 
         public VideoClip clip;
-        public string url;
         public bool playOnAwake = true;
         public bool isLooping;
         public double time;
@@ -44,18 +43,7 @@ namespace UnityEngine.Video
 
         public void Play()
         {
-            isPlaying = clip != null || !string.IsNullOrEmpty(url);
-        }
-
-        public void Pause()
-        {
-            isPlaying = false;
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
-            time = 0;
+            isPlaying = clip != null;
         }
 
         private void OnEnable()

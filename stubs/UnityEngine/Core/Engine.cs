@@ -32,6 +32,13 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            foreach (GameObject go in s_Objects.ToArray())
+            {
+                if (!go.m_Destroyed && go.transform.m_Parent == null)
+                {
+                    go.DestroyNow();
+                }
+            }
             foreach (GameObject go in s_Objects)
             {
                 go.m_Destroyed = true;

@@ -8,13 +8,6 @@ namespace UnityEngine
     {
         public float length;
         public float speed;
-        public float normalizedTime;
-        internal string name;
-
-        public bool IsName(string name)
-        {
-            return this.name == name;
-        }
     }
 
     public class Animator : Behaviour
@@ -27,7 +20,6 @@ namespace UnityEngine
             public string methodName;
         }
 
-        public float speed = 1f;
         [SerializeField] private List<StateEvent> m_Events = new List<StateEvent>();
         [SerializeField] private List<StateEvent> m_Lengths = new List<StateEvent>();
         [NonSerialized] private HashSet<StateEvent> m_Fired;
@@ -69,8 +61,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            float length = GetStateLength(CurrentState);
-            return new AnimatorStateInfo { length = length, speed = 1f, normalizedTime = StateTime / length, name = CurrentState };
+            return new AnimatorStateInfo { length = GetStateLength(CurrentState), speed = 1f };
         }
 
         private void Update()
@@ -79,7 +70,7 @@ namespace UnityEngine
             {
                 return;
             }
-            StateTime += Time.deltaTime * speed;
+            StateTime += Time.deltaTime;
             int plays = m_Plays;
             foreach (var e in m_Events.FindAll(e => e.state == CurrentState && e.time <= StateTime && !m_Fired.Contains(e)))
             {

@@ -52,10 +52,6 @@ namespace UnityEngine
             }
         }
 
-        public void Clear()
-        {
-        }
-
         private void OnEnable()
         {
             if (m_PlayOnAwake)

@@ -47,14 +47,11 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
     }
 
     public class TrailRenderer : Renderer
     {
         public float time = 5f;
-        public bool emitting = true;
         public Color startColor = Color.white;
         public Color endColor = Color.white;
 
@@ -77,7 +74,6 @@ namespace UnityEngine
     {
         public string text = "";
         public Color color = Color.white;
-        public int fontSize;
     }
 
     public class Mesh : Object
@@ -110,7 +106,6 @@ namespace UnityEngine
     {
         public Shader shader;
         public Color color = Color.white;
-        public Texture mainTexture;
 
         public Material(Shader shader)
         {
@@ -122,7 +117,6 @@ namespace UnityEngine
         {
             shader = source.shader;
             color = source.color;
-            mainTexture = source.mainTexture;
             name = source.name;
         }
     }

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        Alpha8 = 1,
         RGB24 = 3,
         RGBA32 = 4,
         ARGB32 = 5
@@ -111,16 +110,6 @@ namespace UnityEngine
             {
                 m_Pixels[y * width + x] = Store(color);
             }
-        }
-
-        public Color[] GetPixels()
-        {
-            return Array.ConvertAll(m_Pixels, c => (Color)c);
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            m_Pixels = Array.ConvertAll(colors, c => Store(c));
         }
 
         public Color32[] GetPixels32()
@@ -309,12 +298,10 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(rect.width * pivot.x, rect.height * pivot.y), pixelsPerUnit = pixelsPerUnit };
+            return new Sprite { texture = texture, rect = rect };
         }
 
         public static Sprite Blank(string name, int width = 4, int height = 4)
