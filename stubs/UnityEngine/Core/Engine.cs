@@ -145,6 +145,8 @@ namespace UnityEngine
         public static void Pause(float seconds)
         {
             Broadcast("OnApplicationPause", true);
+            // The device's own clock goes on too, for the scripts that read the date.
+            System.Threading.Thread.Sleep(TimeSpan.FromSeconds(seconds));
             Time.s_Unscaled += seconds;
             Time.s_Realtime += seconds;
             Broadcast("OnApplicationPause", false);

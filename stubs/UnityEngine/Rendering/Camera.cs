@@ -13,6 +13,7 @@ namespace UnityEngine
         }
 
         public float orthographicSize = 5f;
+        public bool orthographic = true;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture;
 
