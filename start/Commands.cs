@@ -153,7 +153,7 @@ namespace Host
                     string path = PathOf(c.transform);
                     switch (c)
                     {
-                        case TMP_Text label when label.text.Length > 0 && (c.transform.parent == null || c.transform.parent.GetComponent<Selectable>() == null):
+                        case TMP_Text label when label.text.Length > 0 && (!(label is TextMeshPro world) || world.renderer.isVisible) && (c.transform.parent == null || c.transform.parent.GetComponent<Selectable>() == null):
                             text.AppendLine("  text " + path + ": " + label.text.Replace("\n", " "));
                             break;
                         case Text label when label.text.Length > 0 && c.GetComponentInParent<InputField>() == null:

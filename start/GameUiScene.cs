@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DalraVo.IAP;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.Video;
 
@@ -162,9 +163,11 @@ namespace Host
                 "RewardedSkinPopup", rewardedPopup, "RatePopup", ratePopup);
         }
 
-        // The UI holds no references into the world or the services; they find the UI's parts in their own links.
+        // The world and the services find the UI's parts in their own links; the Menu's Test button opens the tuning screen.
         static void LinkGameUi()
         {
+            Button test = Build.Button("Test", Build.Find<MenuScreen>().transform.Find("Container"), "TEST");
+            test.onClick.persistentCalls.Add(new PersistentCall { target = Build.Find<GameManager>(), methodName = "OpenTestScreen" });
         }
 
         static GameScreen UiHud(GameObject game, Values values)

@@ -26,6 +26,15 @@ namespace Tests
             return folder;
         }
 
+        // Tuning screen Play, then the First screen's Play and the video tutorial's Play: a first round.
+        public static void PlayFirstRound(this Commands game)
+        {
+            game.Do("tap Play");
+            game.Do("wait 0.1");
+            game.Do("tap First/Container/Play");
+            game.Do("tap Tutorial/Play");
+        }
+
         // Runs a command and fails the test on an error the command or the engine reports.
         public static string Do(this Commands commands, string line)
         {
