@@ -62,6 +62,28 @@ namespace Tests
         }
 
         [Fact]
+        public void ResetAndDeleteActOnlyAfterAYes()
+        {
+            Commands game = Game.Start();
+            SaveAs(game, "spare");
+            game.Do("type ShipSpeed 3");
+            game.Do("tap Reset");
+            game.Do("tap No");
+            Assert.Equal("3", Field("ShipSpeed"));
+            game.Do("tap Reset");
+            game.Do("tap Yes");
+            Assert.Equal("7", Field("ShipSpeed"));
+
+            game.Do("tap Delete");
+            game.Do("tap spare");
+            game.Do("tap Panel/Delete");
+            game.Do("tap Yes");
+            game.Do("tap Load");
+            Assert.DoesNotContain("spare", Commands.Show());
+            Assert.Contains("default", Commands.Show());
+        }
+
+        [Fact]
         public void ClassicPanelRefusesTooFewMissiles()
         {
             Commands game = Game.Start();
