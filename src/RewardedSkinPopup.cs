@@ -220,7 +220,10 @@ public class RewardedSkinPopup : MonoBehaviour
 	{
 		AddCountdown4RewardedSkin();
 		ConditionRemainingText.text = string.Format("Watch videos to get THIS SKIN! ({0}/{1})", RewardedSkinCounter, m_SkinLimit);
-		SkinCollection.Instance.Check4RewardedSkin(SkinCondition.WatchAd, RewardedSkinCounter);
+		if (RewardedSkinCounter >= m_SkinLimit)
+		{
+			SkinCollection.Instance.skinItems[m_SkinIndex].OpenItem();
+		}
 		// A non-empty IndexList means a skin was unlocked, so the congratulations screen replaces
 		// this popup.
 		if (SkinCollection.Instance.IndexList.Count > 0)

@@ -83,16 +83,29 @@ namespace Host
         string Tap(string name)
         {
             Selectable target = One<Selectable>(name, s => (s is Button || s is Toggle) && UIInput.IsInteractable(s.gameObject));
-            UIInput.Click(target.gameObject);
-            Engine.Step();
+            InFrame(() => UIInput.Click(target.gameObject));
             return "tapped " + PathOf(target.transform);
+        }
+
+        // A touch reaches the UI within a frame, after the Start of what opened the frame before, as the event system's does.
+        static void InFrame(Action input)
+        {
+            Action once = () => input();
+            Engine.FrameStepped += once;
+            try
+            {
+                Engine.Step();
+            }
+            finally
+            {
+                Engine.FrameStepped -= once;
+            }
         }
 
         string Type(string name, string text)
         {
             InputField field = One<InputField>(name, f => UIInput.IsInteractable(f.gameObject));
-            UIInput.Type(field.gameObject, text);
-            Engine.Step();
+            InFrame(() => UIInput.Type(field.gameObject, text));
             return name + " = " + field.text;
         }
 
@@ -151,6 +164,10 @@ namespace Host
                 foreach (Component c in go.GetComponentsInChildren<Component>())
                 {
                     string path = PathOf(c.transform);
+                    if (c is Graphic && Faded(c.transform))
+                    {
+                        continue;
+                    }
                     switch (c)
                     {
                         case TMP_Text label when label.text.Length > 0 && (!(label is TextMeshPro world) || world.renderer.isVisible) && (c.transform.parent == null || c.transform.parent.GetComponent<Selectable>() == null):
@@ -175,6 +192,13 @@ namespace Host
                 }
             }
             return text.ToString().TrimEnd();
+        }
+
+        // Under a canvas group faded to nothing, as the killed-by notice while it is not shown.
+        static bool Faded(Transform t)
+        {
+            CanvasGroup group = t.GetComponent<CanvasGroup>();
+            return group != null && group.alpha <= 0f || t.parent != null && Faded(t.parent);
         }
 
         static string Label(Button button)

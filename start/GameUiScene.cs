@@ -168,6 +168,9 @@ namespace Host
         {
             Button test = Build.Button("Test", Build.Find<MenuScreen>().transform.Find("Container"), "TEST");
             test.onClick.persistentCalls.Add(new PersistentCall { target = Build.Find<GameManager>(), methodName = "OpenTestScreen" });
+            // No script opens the picture tutorial; the Menu's Guide button calls it from the scene.
+            Button guide = Build.Button("Guide", test.transform.parent, "GUIDE");
+            guide.onClick.persistentCalls.Add(new PersistentCall { target = Build.Find<TutorialWebPopup>(), methodName = "ShowPopup" });
         }
 
         static GameScreen UiHud(GameObject game, Values values)
@@ -225,16 +228,16 @@ namespace Host
             Build.Add<MissileBarController>(bar.gameObject, "m_CooldowmBar", slider, "m_MissileRatioText", Build.Text("Ratio", bar),
                 "m_MissilesHolder", holder, "m_MissileRect", icon.rectTransform);
 
-            // The live leaderboard: standard rows, the player's row and the leader's crown.
+            // The live leaderboard: the top three rows (fewer than the AI ever alive, so none keeps a wrecked ship's line), the player's row and the leader's crown.
             GameObject board = Build.Ui("Leaderboard", hud);
             var boardGroup = Build.Add<CanvasGroup>(board);
             var rows = new List<LeaderboardItem>();
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < 3; i++)
             {
                 rows.Add(UiRow("Row" + (i + 1), board.transform, i));
             }
             Build.Image("Crown", rows[0].transform);
-            Build.Add<Leaderboard>(board, "StandartLeaderboardItems", rows, "PlayerLeaderboardItem", UiRow("PlayerRow", board.transform, 5));
+            Build.Add<Leaderboard>(board, "StandartLeaderboardItems", rows, "PlayerLeaderboardItem", UiRow("PlayerRow", board.transform, 3));
 
             // Notifiers: the queue of kills, and who destroyed the player.
             GameObject notifiers = Build.Ui("Notifiers", hud);

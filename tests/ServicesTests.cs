@@ -1,14 +1,151 @@
+using System.Linq;
 using System.Reflection;
+using DalraVo.Crosspromotion;
 using DalraVo.IAP;
 using DalraVo.Security;
+using Facebook.Unity;
+using Firebase.Analytics;
 using GameAnalyticsSDK;
+using Host;
+using Servers;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 namespace Tests
 {
     public class ServicesTests
     {
+        Settings settings;
+
+        // A returning player (some play time saved) on a fresh data folder: scene 1 opens on the Menu.
+        Commands Menu(Settings with = null)
+        {
+            settings = with ?? new Settings();
+            settings.DataFolder = Game.NewDataFolder();
+            Program.Start(settings);
+            PlayerPrefs.SetFloat("TotalPlayTime", 10);
+            return PlayScene();
+        }
+
+        // Quits and starts the host again on the same data folder (the servers start afresh).
+        Commands Restart(Commands game)
+        {
+            game.Do("quit");
+            Program.Start(settings);
+            return PlayScene();
+        }
+
+        static Commands PlayScene()
+        {
+            var game = new Commands();
+            game.Do("tap Play");
+            game.Do("wait 2");
+            return game;
+        }
+
+        static bool NoAdsShown()
+        {
+            return Commands.Show().Contains("button Canvas/Menu/Container/NoAds");
+        }
+
+        [Fact]
+        public void NoAdsPurchaseFailsUnpaidAndTheButtonStays()
+        {
+            Commands game = Menu();
+            game.Do("tap NoAds");
+            game.Do("wait 1");
+            Assert.Equal(PurchaseFailureReason.UserCancelled, StoreStandIn.Purchases.Single().Failure);
+            Assert.Empty(settings.ValidationServer.Receipts);
+            Assert.False(NoAdsHandler.Instance.IsNoAdsPurchased());
+            Assert.True(NoAdsShown());
+        }
+
+        [Fact]
+        public void VerifiedPurchaseRemovesTheButtonAndInterstitials()
+        {
+            Commands game = Menu();
+            Assert.True(AdManager.Instance.IsInterstitialAdLoaded());
+            StoreStandIn.SetPaying(true);
+            game.Do("tap NoAds");
+            game.Do("wait 1");
+            Assert.Equal(StoreStandIn.Purchases.Single().Receipt, settings.ValidationServer.Receipts.Single());
+            Assert.True(StoreStandIn.Purchases.Single().Confirmed);
+            Assert.True(NoAdsHandler.Instance.IsNoAdsPurchased());
+            Assert.False(NoAdsShown());
+            Assert.False(AdManager.Instance.IsInterstitialAdLoaded());
+
+            Restart(game);
+            Assert.False(NoAdsShown());
+            Assert.False(AdManager.Instance.IsInterstitialAdLoaded());
+        }
+
+        [Theory]
+        [InlineData(ValidationAnswer.Pending, false, false)]
+        [InlineData(ValidationAnswer.Failed, true, true)]
+        public void PendingHidesTheButtonAndFailedShowsItAgain(ValidationAnswer answer, bool shown, bool confirmed)
+        {
+            Commands game = Menu(new Settings { Validation = answer });
+            StoreStandIn.SetPaying(true);
+            game.Do("tap NoAds");
+            game.Do("wait 1");
+            Assert.Single(settings.ValidationServer.Receipts);
+            Assert.Equal(confirmed, StoreStandIn.Purchases.Single().Confirmed);
+            Assert.False(NoAdsHandler.Instance.IsNoAdsPurchased());
+            Assert.Equal(shown, NoAdsShown());
+        }
+
+        [Fact]
+        public void FilledCrossPromotionReportsTheClickAndOpensTheStorePage()
+        {
+            Commands game = Menu();
+            CrossPromotionServer server = settings.CrossPromotionServer;
+            Assert.Equal(PlayerPrefs.GetInt("AppSessionCount"), (int)server.Requests.Single()["meta"]["session_id"]);
+            Assert.Equal(1, server.ImageDownloads);
+            Assert.True(CrossPromotionHandler.Instance.IsAdLoaded());
+            game.Do("tap CrossPromo");
+            game.Do("wait 1");
+            Assert.Equal("req-1", (string)server.Clicks.Single()["data"]["req_id"]);
+            Assert.Equal(CrossPromotionServer.StoreUrl, Application.OpenedUrls.Single());
+        }
+
+        [Fact]
+        public void NoFillLeavesNoAdToClick()
+        {
+            Commands game = Menu(new Settings { CrossPromoFill = false });
+            Assert.Single(settings.CrossPromotionServer.Requests);
+            Assert.False(CrossPromotionHandler.Instance.IsAdLoaded());
+            game.Do("tap CrossPromo");
+            game.Do("wait 1");
+            Assert.Empty(settings.CrossPromotionServer.Clicks);
+            Assert.Empty(Application.OpenedUrls);
+        }
+
+        [Fact]
+        public void ACachedCampaignImageIsNotDownloadedAgain()
+        {
+            Restart(Menu());
+            Assert.Single(settings.CrossPromotionServer.Requests);
+            Assert.Equal(0, settings.CrossPromotionServer.ImageDownloads);
+            Assert.True(CrossPromotionHandler.Instance.IsAdLoaded());
+        }
+
+        [Fact]
+        public void EventsReachTheThreeAnalyticsIncludingLinkAndNotificationOpens()
+        {
+            Commands game = Menu(new Settings { AppLink = "https://fb.me/planes-invite", Notification = true });
+            game.Do("tap Skin");
+            foreach (string name in new[] { "ApplicationOpenedWithNotification", "GetLinkCallback" })
+            {
+                Assert.Contains(GameAnalyticsStandIn.Events, e => e.Id == name);
+                Assert.Contains(FirebaseStandIn.Events, e => e.Name == name);
+                Assert.Contains(FacebookStandIn.Events, e => e.Name == name);
+            }
+            Assert.Contains(GameAnalyticsStandIn.Events, e => e.Id == AnalyticManager.MainMenuSkins);
+            Assert.Contains(FirebaseStandIn.Events, e => e.Name == "UI_Button" && (string)e.Parameters["ButtonName"] == "Skins");
+            Assert.Contains(FacebookStandIn.Events, e => e.Name == "UI_Button" && (string)e.Parameters["ScreenType"] == "MainMenu");
+        }
+
         [Fact]
         public void KillBucketsFollowTheirBounds()
         {

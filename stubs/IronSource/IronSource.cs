@@ -163,6 +163,7 @@ public static class IronSourceStandIn
         {
             AdUnit = adUnit;
             Placement = placement;
+            System.Console.WriteLine("[Ads] " + adUnit + " shown (" + placement + ")");
         }
     }
 

@@ -203,14 +203,20 @@ namespace UnityEngine
         static void RunStart(Component c)
         {
             c.m_Started = true;
-            Send(c, "Start");
+            if (!Dying(c))
+            {
+                Send(c, "Start");
+            }
         }
+
+        // Destroyed at the end of this frame: such an object gets no Start and no Update, as on the engine.
+        static bool Dying(Component c) => s_Destroys.Exists(d => d.due <= Time.s_Time + 1e-6 && (ReferenceEquals(d.obj, c) || ReferenceEquals(d.obj, c.gameObject)));
 
         static void Dispatch(string message)
         {
             foreach (Component c in s_Comps.ToArray())
             {
-                if (c.m_EnabledCalled && !c.m_Destroyed && Method(c.GetType(), message) != null)
+                if (c.m_EnabledCalled && !c.m_Destroyed && Method(c.GetType(), message) != null && !Dying(c))
                 {
                     if (!c.m_Started)
                     {
