@@ -5,6 +5,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.Networking;
 using DalraVo.Security;
+using CrossPromotionActionMeta = DalraVo.IAP.IAPValidationMeta;
 
 namespace DalraVo.Crosspromotion
 {

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using CrossPromotionActionMeta = DalraVo.IAP.IAPValidationMeta;
 
 namespace DalraVo.Crosspromotion
 {
@@ -11,51 +12,9 @@ namespace DalraVo.Crosspromotion
         public string data;
     }
 
-    [Serializable]
-    public class CrossPromotionActionMeta
-    {
-        public string udid;
-        public string platform;
-        public string advertising_id;
-        public string bundle_id;
-        public int session_id;
-        public string sdk_version;
-        public string os_version;
-        public string device;
-        public string connection_type;
-        public string app_version;
-        public int app_build;
-        public string engine_version;
-        public long client_ts;
-
-        public CrossPromotionActionMeta(string udid, string platform, string advertising_id, string bundle_id, int session_id, string sdk_version, string os_version, string device, string connection_type, string app_version, int app_build, string engine_version, long client_ts)
-        {
-            this.udid = udid;
-            this.platform = platform;
-            this.advertising_id = advertising_id;
-            this.bundle_id = bundle_id;
-            this.session_id = session_id;
-            this.sdk_version = sdk_version;
-            this.os_version = os_version;
-            this.device = device;
-            this.connection_type = connection_type;
-            this.app_version = app_version;
-            this.app_build = app_build;
-            this.engine_version = engine_version;
-            this.client_ts = client_ts;
-        }
-
-        public void SetValues(int session_id, string connection_type, long client_ts)
-        {
-            this.session_id = session_id;
-            this.connection_type = connection_type;
-            this.client_ts = client_ts;
-        }
-    }
-
     // An ad request: {"action":"REQUEST","meta":{...},"placement":{"position":"CENTER_LEFT"}}.
     [Serializable]
-    public class CrossPromotionRequestAction
+    internal class CrossPromotionRequestAction
     {
         public string action;
         public CrossPromotionActionMeta meta;
@@ -82,7 +41,7 @@ namespace DalraVo.Crosspromotion
 
     // A click report: {"action":"CLICK","meta":{...},"data":{"req_id":..,"strategy":{..},"campaign":{..}}}.
     [Serializable]
-    public class CrossPromotionClickAction
+    internal class CrossPromotionClickAction
     {
         public string action;
         public CrossPromotionActionMeta meta;

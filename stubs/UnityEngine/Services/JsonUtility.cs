@@ -194,7 +194,8 @@ namespace UnityEngine
             }
         }
 
-        private static void WriteString(StringBuilder sb, string s)
+        // JSON string escaping, shared by the JSON stand-ins of this folder.
+        internal static void WriteString(StringBuilder sb, string s)
         {
             sb.Append('"');
             foreach (char c in s)
@@ -211,7 +212,7 @@ namespace UnityEngine
                     default:
                         if (c < ' ')
                         {
-                            sb.Append("\\u").Append(((int)c).ToString("X4"));
+                            sb.Append("\\u").Append(((int)c).ToString("x4"));
                         }
                         else
                         {
