@@ -319,7 +319,20 @@ namespace Tests
         public void TargetedAimlessDodgedAndKillingHitsScoreTheirOwnPoints()
         {
             Commands game = Round();
+            // An AI's targeted, then aimless missile, each launched 4 units behind the player along the AI's heading.
             AIShip ai = Ahead(4);
+            int start = ai.Score;
+            foreach (Ship target in new[] { Player, null })
+            {
+                ai.Position = Player.Position - ai.MoveDirection.normalized * 4;
+                MissilePool.Instance.GetItem().Initialize(ai, target, Color.red, 25);
+                game.Do("wait 0.5");
+            }
+            Assert.Equal(Values.ShipHealth - 50, Player.Health);
+            Assert.Equal(start + Values.PointByTargetedHit + Values.PointByAimlessHit, ai.Score);
+
+            // The player's aimless shot (fired before the cone locks), then a targeted one.
+            Ahead(4);
             game.Do("fire");
             game.Do("wait 0.5");
             Assert.Equal(Values.PointByAimlessHit, Player.Score);
