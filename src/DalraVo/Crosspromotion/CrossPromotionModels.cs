@@ -88,21 +88,12 @@ namespace DalraVo.Crosspromotion
         }
     }
 
+    // The campaign a click reports carries the same id and version as a strategy.
     [Serializable]
-    public class CrossPromotionActionCampaign
+    public class CrossPromotionActionCampaign : CrossPromotionActionStrategy
     {
-        public string id;
-        public string version;
-
-        public CrossPromotionActionCampaign(string id, string version)
+        public CrossPromotionActionCampaign(string id, string version) : base(id, version)
         {
-            SetData(id, version);
-        }
-
-        public void SetData(string id, string version)
-        {
-            this.id = id;
-            this.version = version;
         }
     }
 
