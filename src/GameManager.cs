@@ -233,9 +233,9 @@ public class GameManager : MonoBehaviour {
         var playerPos = Vector2.zero;
 
         // Retries random spots until every AI is at least 30 units away. With no AI the first try
-        // ends the loop; if no spot can meet the distance this never returns.
+        // ends the loop; if no spot meets the distance in 1000 tries, the last one tried stands.
         var minDistance = 0f;
-        while (minDistance < 30) {
+        for (var tries = 0; minDistance < 30 && tries < 1000; tries++) {
             minDistance = 999;
             playerPos = GetRandomPosition(8);
 

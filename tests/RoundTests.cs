@@ -171,6 +171,18 @@ namespace Tests
         }
 
         [Fact]
+        public void RoundStartsWhenNoSpotIsThirtyUnitsFromEveryAi()
+        {
+            Commands game = Game.Start();
+            game.Do("tap Map");
+            game.Do("type MapSize 30");
+            game.Do("tap Save");
+            game.Do("tap ExistingPanel/Save");
+            game.PlayFirstRound();
+            Assert.Equal(UIScreenType.Game, Current);
+        }
+
+        [Fact]
         public void StickSteersAndTheAttackButtonShootsDownTheLockedShip()
         {
             Commands game = Game.Start();
