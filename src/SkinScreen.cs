@@ -16,4 +16,14 @@ public class SkinScreen : UIScreen {
         CloseButton.onClick.AddListener(UIScreenController.Instance.OpenMenuScreen);
     }
 
+    protected override void ShowScreen()
+    {
+        SkinStoreManager.Instance.UIScreensEnableCheck[SkinStoreManager.UIScreens.SkinScreen] = true;
+    }
+
+    protected override void HideScreen()
+    {
+        SkinStoreManager.Instance.UIScreensEnableCheck[SkinStoreManager.UIScreens.SkinScreen] = false;
+    }
+
 }

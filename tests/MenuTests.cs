@@ -11,9 +11,9 @@ namespace Tests
     public class MenuTests
     {
         // A returning player (some play time saved) on a fresh data folder: scene 1 opens on the Menu.
-        static Commands Menu(bool fill = true, bool internet = true)
+        static Commands Menu(bool fill = true, bool internet = true, string data = null)
         {
-            Commands game = Game.Start(null, fill, internet);
+            Commands game = Game.Start(data, fill, internet);
             PlayerPrefs.SetFloat("TotalPlayTime", 10);
             game.Do("tap Play");
             game.Do("wait 2");
@@ -129,6 +129,26 @@ namespace Tests
             Until(game, UIScreenType.Menu);
             game.Do("tap Container/Play");
             Assert.Equal(Scenes.Skins()[0].MultipleSkinData[1].ShipTailColor, GameManager.Instance.Player.SkinData.ShipTailColor);
+        }
+
+        [Fact]
+        public void NewBannerClearsOnlyWhenTheAppIsLeftWithTheSkinScreenOpen()
+        {
+            string data = Game.NewDataFolder();
+            bool BannerThenLeave(params string[] leave)
+            {
+                Commands game = Menu(data: data);
+                game.Do("tap Skin");
+                bool shown = Commands.Show().Contains("Rocket/New: NEW");
+                foreach (string line in leave)
+                {
+                    game.Do(line);
+                }
+                return shown;
+            }
+            Assert.True(BannerThenLeave("tap Skin/Close", "pause 0", "quit"));
+            Assert.True(BannerThenLeave("pause 0", "quit"));
+            Assert.False(BannerThenLeave("quit"));
         }
 
         [Fact]
