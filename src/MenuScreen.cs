@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine.Events; 
+using DalraVo.Crosspromotion;
 
 public class MenuScreen : UIScreen
 {
@@ -121,6 +122,8 @@ public class MenuScreen : UIScreen
         base.ShowScreen();
         m_CanvasGroup.interactable = true;
         AdManager.OnRewardedAdResult += AdManager_OnRewardedAdResult;
+        CrossPromotionHandler.OnCrossPromotionSuccess += Handle_CrossPromotionSuccess;
+        Handle_CrossPromotionSuccess(CrossPromotionHandler.Instance.GetAdTexture());
 
         SetPlayerStats();
         // Rate or interstitial prompts only follow a finished round, never a plain return to the
@@ -153,6 +156,17 @@ public class MenuScreen : UIScreen
     protected override void HideScreen()
     {
         AdManager.OnRewardedAdResult -= AdManager_OnRewardedAdResult;
+        CrossPromotionHandler.OnCrossPromotionSuccess -= Handle_CrossPromotionSuccess;
+    }
+
+    /// <summary>
+    /// The cross-promotion button stands only while a campaign is loaded, showing its picture.
+    /// </summary>
+    private void Handle_CrossPromotionSuccess(Texture2D texture)
+    {
+        m_CrossPromo.gameObject.SetActive(texture != null);
+        if (texture != null)
+            m_CrossPromo.GetComponent<Image>().sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
     }
 
     /// <summary>

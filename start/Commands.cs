@@ -177,7 +177,7 @@ namespace Host
                             text.AppendLine("  text " + path + ": " + label.text.Replace("\n", " "));
                             break;
                         case Button button when UIInput.IsInteractable(button.gameObject):
-                            text.AppendLine("  button " + path + Label(button));
+                            text.AppendLine("  button " + path + Label(button) + Picture(button));
                             break;
                         case Toggle toggle when UIInput.IsInteractable(toggle.gameObject):
                             text.AppendLine("  toggle " + path + " = " + (toggle.isOn ? "on" : "off"));
@@ -199,6 +199,13 @@ namespace Host
         {
             CanvasGroup group = t.GetComponent<CanvasGroup>();
             return group != null && group.alpha <= 0f || t.parent != null && Faded(t.parent);
+        }
+
+        // The size of a picture the game loaded into a button, as a campaign's; the scenes' placeholders are named blanks.
+        static string Picture(Button button)
+        {
+            Image image = button.GetComponent<Image>();
+            return image != null && image.sprite != null && string.IsNullOrEmpty(image.sprite.texture.name) ? " [picture " + image.sprite.texture.width + "x" + image.sprite.texture.height + "]" : "";
         }
 
         static string Label(Button button)

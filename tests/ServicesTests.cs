@@ -102,7 +102,7 @@ namespace Tests
             CrossPromotionServer server = settings.CrossPromotionServer;
             Assert.Equal(PlayerPrefs.GetInt("AppSessionCount"), (int)server.Requests.Single()["meta"]["session_id"]);
             Assert.Equal(1, server.ImageDownloads);
-            Assert.True(CrossPromotionHandler.Instance.IsAdLoaded());
+            Assert.Same(CrossPromotionHandler.Instance.GetAdTexture(), Commands.Find<UnityEngine.UI.Image>("CrossPromo").Single().sprite.texture);
             game.Do("tap CrossPromo");
             game.Do("wait 1");
             Assert.Equal("req-1", (string)server.Clicks.Single()["data"]["req_id"]);
@@ -112,13 +112,10 @@ namespace Tests
         [Fact]
         public void NoFillLeavesNoAdToClick()
         {
-            Commands game = Menu(new Settings { CrossPromoFill = false });
+            Menu(new Settings { CrossPromoFill = false });
             Assert.Single(settings.CrossPromotionServer.Requests);
             Assert.False(CrossPromotionHandler.Instance.IsAdLoaded());
-            game.Do("tap CrossPromo");
-            game.Do("wait 1");
-            Assert.Empty(settings.CrossPromotionServer.Clicks);
-            Assert.Empty(Application.OpenedUrls);
+            Assert.DoesNotContain("CrossPromo", Commands.Show());
         }
 
         [Fact]
