@@ -83,8 +83,19 @@ namespace Host
         string Tap(string name)
         {
             Selectable target = One<Selectable>(name, s => (s is Button || s is Toggle) && UIInput.IsInteractable(s.gameObject));
+            Uncovered(target);
             InFrame(() => UIInput.Click(target.gameObject));
             return "tapped " + PathOf(target.transform);
+        }
+
+        // A touch stops where the raycast does: on a full-screen graphic drawn over the target, as an open popup's backdrop.
+        static void Uncovered(Component target)
+        {
+            Graphic cover = UIInput.CoveredBy(target.gameObject);
+            if (cover != null)
+            {
+                throw new ArgumentException(PathOf(target.transform) + " is covered by " + PathOf(cover.transform));
+            }
         }
 
         // A touch reaches the UI within a frame, after the Start of what opened the frame before, as the event system's does.
@@ -105,6 +116,7 @@ namespace Host
         string Type(string name, string text)
         {
             InputField field = One<InputField>(name, f => UIInput.IsInteractable(f.gameObject));
+            Uncovered(field);
             InFrame(() => UIInput.Type(field.gameObject, text));
             return name + " = " + field.text;
         }
@@ -191,7 +203,40 @@ namespace Host
                     }
                 }
             }
+            ShowWorld(text);
             return text.ToString().TrimEnd();
+        }
+
+        // During a round, what the camera sees: the player's health and heading, then each ship, health box and power field
+        // in view at its offset from the player (x right, y up), the ship the player's detector has locked marked.
+        static void ShowWorld(StringBuilder text)
+        {
+            PlayerShip player = GameManager.Instance != null ? GameManager.Instance.Player : null;
+            if (player == null || !player.IsAlive || !player.gameObject.activeInHierarchy || Camera.main == null)
+            {
+                return;
+            }
+            text.AppendLine(string.Format(CultureInfo.InvariantCulture, "  you: health {0:0}/{1:0}, heading ({2:0.00}, {3:0.00})",
+                player.Health, player.MaxHealth, player.MoveDirection.x, player.MoveDirection.y));
+            foreach (GameObject go in Engine.Objects.Where(o => o.activeInHierarchy && o != player.gameObject).ToList())
+            {
+                Vector3 seen = Camera.main.WorldToViewportPoint(go.transform.position), offset = go.transform.position - player.transform.position;
+                string at = string.Format(CultureInfo.InvariantCulture, " at ({0:0.0}, {1:0.0})", offset.x, offset.y);
+                if (seen.x < 0f || seen.x > 1f || seen.y < 0f || seen.y > 1f)
+                {
+                    continue;
+                }
+                Ship ship = go.GetComponent<Ship>();
+                if (ship != null && ship.IsAlive)
+                {
+                    text.AppendLine(string.Format(CultureInfo.InvariantCulture, "  ship {0}{1}, health {2:0}/{3:0}{4}{5}", ship.Name, at, ship.Health, ship.MaxHealth,
+                        ship.StealthAbility.InUse ? ", in stealth" : "", ship == player.ShipDetector.TargetShip ? ", LOCKED" : ""));
+                }
+                else if (go.GetComponent<HealthBox>() != null || go.GetComponent<PowerField>() != null)
+                {
+                    text.AppendLine("  " + (go.GetComponent<HealthBox>() != null ? "health box" : "power field") + at);
+                }
+            }
         }
 
         // Under a canvas group faded to nothing, as the killed-by notice while it is not shown.

@@ -105,28 +105,28 @@ namespace Host
             GameObject connection = UiScreen("ConnectionLost", ui);
             Build.Text("Message", connection.transform, "NO INTERNET CONNECTION");
 
-            // Popups over the screens: each shows itself; the rate popup stays live and shows its panel.
-            GameObject tutorial = Build.Image("Tutorial", ui, false).gameObject;
+            // Popups over the screens, each on a full-screen backdrop: each shows itself; the rate popup stays live and shows its panel.
+            GameObject tutorial = UiBackdrop("Tutorial", ui);
             var video = Build.Add<VideoPlayer>(Build.Ui("Video", tutorial.transform), "isLooping", true);
             var tutorialPopup = Build.Add<TutorialPopup>(tutorial, "Animator", UiAnimator(tutorial, "Show"), "TutorialVideo", video,
                 "TutorialVideoClip", new VideoClip("Tutorial", 12), "TutorialDuration", Build.Add<Slider>(Build.Ui("Progress", tutorial.transform)),
                 "PlayButton", Build.Button("Play", tutorial.transform, "PLAY"), "CloseButton", Build.Button("Close", tutorial.transform, "CLOSE"));
 
-            GameObject pages = Build.Image("TutorialPages", ui, false).gameObject;
+            GameObject pages = UiBackdrop("TutorialPages", ui);
             Build.Add<TutorialWebPopup>(pages, "Animator", UiAnimator(pages, "Show"), "TutorialImageHolder", Build.Image("Page", pages.transform),
                 "TutorialImages", new[] { Sprite.Blank("Steer"), Sprite.Blank("Fire"), Sprite.Blank("Survive") },
                 "NextButton", Build.Button("Next", pages.transform, "NEXT"), "PrevButton", Build.Button("Prev", pages.transform, "PREV"),
                 "PlayButton", Build.Button("Play", pages.transform, "PLAY"), "CloseButton", Build.Button("Close", pages.transform, "CLOSE"));
 
             // The wheel's Show animation ends by calling OnAnimationEnd, which spins it.
-            GameObject trySkin = Build.Image("TrySkin", ui, false).gameObject;
+            GameObject trySkin = UiBackdrop("TrySkin", ui);
             Build.Text("Caption", trySkin.transform, "TRY THIS SKIN!");
             Animator wheelAnimator = UiAnimator(trySkin, "Show");
             wheelAnimator.AddStateEvent("Show", 0.5f, "OnAnimationEnd");
             var trySkinPopup = Build.Add<TrySkinPopup>(trySkin, "Animator", wheelAnimator, "WheelShadowTransform", Build.Image("WheelShadow", trySkin.transform).rectTransform,
                 "WheelTransform", Build.Image("Wheel", trySkin.transform).rectTransform, "m_CanvasGroup", Build.Add<CanvasGroup>(trySkin));
 
-            GameObject rewarded = Build.Image("RewardedSkin", ui, false).gameObject;
+            GameObject rewarded = UiBackdrop("RewardedSkin", ui);
             Transform noVideo = UiBox("NoVideo", rewarded.transform, false);
             Build.Text("Message", noVideo, "NO VIDEO AVAILABLE, TRY AGAIN LATER");
             Transform countdown = UiBox("Countdown", rewarded.transform, false);
@@ -137,8 +137,8 @@ namespace Host
                 "WatchAdButton", Build.Button("Watch", rewarded.transform, "WATCH", false), "CloseButton", Build.Button("Close", rewarded.transform, "CLOSE"),
                 "m_CanvasGroup", Build.Add<CanvasGroup>(rewarded));
 
-            GameObject rate = Build.Ui("Rate", ui);
-            Transform ratePanel = Build.Image("Panel", rate.transform, false).transform;
+            GameObject rate = UiBox("Rate", ui).gameObject;
+            Transform ratePanel = UiBackdrop("Panel", rate.transform).transform;
             TextMeshProUGUI rateTitle = Build.Text("Title", ratePanel);
             Build.Text("Message", ratePanel, "Your support with ratings and reviews can help us grow the game.");
             Button rateNow = Build.Button("RateNow", ratePanel, "");
@@ -337,6 +337,14 @@ namespace Host
             GameObject go = Build.Ui(name, parent, active);
             UiStretch(go);
             return go.transform;
+        }
+
+        // A popup's backdrop, hidden at first: an image spanning the screen, so taps stop on it, not on what lies under it.
+        static GameObject UiBackdrop(string name, Transform parent)
+        {
+            GameObject go = Build.Image(name, parent, false).gameObject;
+            UiStretch(go);
+            return go;
         }
 
         static void UiStretch(GameObject go)

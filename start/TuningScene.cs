@@ -29,17 +29,10 @@ namespace Host
             var settingItem = Build.Add<TestSettingItem>(row, "Toggle", rowToggle, "LabelText", Build.Label("Label", rowToggle.transform));
             Build.Add<NamedByLabel>(rowToggle.gameObject, "Label", settingItem.LabelText);
 
-            // The popups come first, so their manager is awake when the tab manager's Awake reports an error through it.
+            // The popups come first, so their manager is awake when the tab manager's Awake reports an error through it; their canvas draws on top.
             GameObject popups = Root("PopupCanvas");
+            popups.GetComponent<Canvas>().sortingOrder = 1;
             Transform panel;
-            var message = Popup<TestMessagePopup>("MessagePopup", popups, "OK", out panel);
-            message.MessageText = Build.Label("Message", panel);
-
-            var verify = Popup<TestVerifyActionPopup>("VerifyPopup", popups, "Close", out panel);
-            verify.MessageText = Build.Label("Message", panel);
-            verify.YesButton = Build.Button("Yes", panel, "Yes");
-            verify.CancelButton = Build.Button("No", panel, "No");
-
             var load = Popup<TestLoadSettingPopup>("LoadPopup", popups, "Close", out panel);
             load.ToggleGroup = Build.Add<ToggleGroup>(Build.Ui("List", panel));
             load.TestLoadSettingItemPrefab = settingItem;
@@ -60,6 +53,15 @@ namespace Host
             delete.Container = Build.Ui("List", panel).transform;
             delete.TestLoadSettingItemPrefab = settingItem;
             delete.DeleteButton = Build.Button("Delete", panel, "Delete");
+
+            // The question and the message popups open over the others, so they come last.
+            var message = Popup<TestMessagePopup>("MessagePopup", popups, "OK", out panel);
+            message.MessageText = Build.Label("Message", panel);
+
+            var verify = Popup<TestVerifyActionPopup>("VerifyPopup", popups, "Close", out panel);
+            verify.MessageText = Build.Label("Message", panel);
+            verify.YesButton = Build.Button("Yes", panel, "Yes");
+            verify.CancelButton = Build.Button("No", panel, "No");
 
             Build.Add<TestPopupManager>(popups, "TestMessagePopup", message, "TestLoadSettingPopup", load,
                 "TestSaveSettingPopup", save, "TestVerifyActionPopup", verify, "TestDeleteSettingPopup", delete);
@@ -126,9 +128,11 @@ namespace Host
         static GameObject Root(string name)
         {
             GameObject go = Build.Ui(name, null, false);
-            Build.Add<Canvas>(go);
+            var canvas = Build.Add<Canvas>(go);
             Build.Add<CanvasScaler>(go, "uiScaleMode", CanvasScaler.ScaleMode.ScaleWithScreenSize,
                 "referenceResolution", new Vector2(1080f, 1920f), "matchWidthOrHeight", 0.5f);
+            // It spans the screen, in canvas units.
+            ((RectTransform)go.transform).sizeDelta = new Vector2(Screen.width, Screen.height) / canvas.scaleFactor;
             return go;
         }
 
@@ -182,11 +186,11 @@ namespace Host
             }
         }
 
-        // A popup stays active so its Awake wires the buttons; its Panel starts hidden.
+        // A popup stays active so its Awake wires the buttons; its Panel, a full-screen backdrop, starts hidden.
         static T Popup<T>(string name, GameObject parent, string close, out Transform panel) where T : TestPopup
         {
-            GameObject go = Build.Ui(name, parent.transform);
-            panel = Build.Image("Panel", go.transform, false).transform;
+            GameObject go = UiBox(name, parent.transform).gameObject;
+            panel = UiBackdrop("Panel", go.transform).transform;
             return Build.Add<T>(go, "Panel", panel.gameObject, "CloseButton", Build.Button(close, panel, close));
         }
 

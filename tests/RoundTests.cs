@@ -183,6 +183,7 @@ namespace Tests
             Assert.Same(ai, Player.ShipDetector.TargetShip);
             Assert.True(ai.TargetSprite.enabled);
             ai.GetHit(ai.Health - 20);
+            Assert.Contains("  ship " + ai.Name + " at (-6.0, -0.1), health 20/" + ai.MaxHealth + ", LOCKED", Commands.Show());
             game.Do("fire");
             game.Do("wait 0.5");
             Assert.False(ai.IsAlive);

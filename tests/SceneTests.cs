@@ -22,6 +22,30 @@ namespace Tests
             Assert.Equal(3, Object.FindObjectsOfType<AIShip>().Length);
         }
 
+        // A popup's backdrop stops taps on what lies under it: Load under the Save popup, another card's Watch under the
+        // rewarded-skin popup, the Menu's Play under the tutorial.
+        [Fact]
+        public void AnOpenPopupCoversTheButtonsUnderIt()
+        {
+            Commands game = Game.Start();
+            PlayerPrefs.SetFloat("TotalPlayTime", 10);
+            game.Do("tap Save");
+            Assert.Equal("error: Canvas/Tuning/Buttons/Load is covered by PopupCanvas/SavePopup/Panel", game.Execute("tap Load"));
+            game.Do("tap Close");
+            game.Do("tap Play");
+            game.Do("wait 0.2");
+            game.Do("tap Skin");
+            game.Do("tap Sponsor/Watch");
+            Assert.Equal("error: Canvas/Skin/Grid/Patron/Watch is covered by Canvas/RewardedSkin", game.Execute("tap Patron/Watch"));
+            game.Do("wait 0.5");
+            Assert.Contains("RewardedSkin/SkinName: Sponsor", Commands.Show());
+            game.Do("tap RewardedSkin/Close");
+            game.Do("tap Skin/Close");
+            game.Do("tap Tutorial");
+            Assert.Equal("error: Canvas/Menu/Container/Play is covered by Canvas/Tutorial", game.Execute("tap Menu/Container/Play"));
+            Assert.Equal(UIScreenType.Menu, UIScreenController.Instance.CurrentScreenType);
+        }
+
         [Fact]
         public void SecondLaunchOpensTheMenuWithTheLastRound()
         {

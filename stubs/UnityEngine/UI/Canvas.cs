@@ -15,6 +15,7 @@ namespace UnityEngine
     {
         public RenderMode renderMode;
         public Camera worldCamera;
+        public int sortingOrder;
 
         public Canvas rootCanvas
         {
