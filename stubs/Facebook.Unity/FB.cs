@@ -1,6 +1,7 @@
-// Stand-in for the Facebook SDK for Unity: init, app activation, app events and purchases recorded, app links from a setting.
+// Stand-in for the Facebook SDK for Unity: init, app activation, app events and purchases printed and recorded, app links from a setting.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Facebook.Unity
 {
@@ -44,6 +45,7 @@ namespace Facebook.Unity
         public static void Init(InitDelegate onInitComplete = null)
         {
             FacebookStandIn.InitCalls++;
+            Console.WriteLine("[Facebook] Init");
             SdkLoop.Later(() =>
             {
                 IsInitialized = true;
@@ -53,24 +55,25 @@ namespace Facebook.Unity
 
         public static void ActivateApp()
         {
-            FacebookStandIn.Record("fb_mobile_activate_app", null, null);
+            FacebookStandIn.Record("ActivateApp", "fb_mobile_activate_app", null, null);
         }
 
         public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
         {
-            FacebookStandIn.Record(logEvent, valueToSum, parameters);
+            FacebookStandIn.Record("LogAppEvent", logEvent, valueToSum, parameters);
         }
 
         public static void LogPurchase(float logPurchase, string currency = null, Dictionary<string, object> parameters = null)
         {
             var p = parameters == null ? new Dictionary<string, object>() : new Dictionary<string, object>(parameters);
             p["fb_currency"] = currency ?? "USD";
-            FacebookStandIn.Record("fb_mobile_purchase", logPurchase, p);
+            FacebookStandIn.Record("LogPurchase", "fb_mobile_purchase", logPurchase, p);
         }
 
         public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback)
         {
             string url = FacebookStandIn.AppLink;
+            Console.WriteLine("[Facebook] GetAppLink answers " + (url ?? "no link"));
             SdkLoop.Later(() => callback?.Invoke(AppLinkResult.For(url)));
         }
 
@@ -79,6 +82,7 @@ namespace Facebook.Unity
             public static void FetchDeferredAppLinkData(FacebookDelegate<IAppLinkResult> callback)
             {
                 string url = FacebookStandIn.DeferredAppLink;
+                Console.WriteLine("[Facebook] FetchDeferredAppLinkData answers " + (url ?? "no link"));
                 SdkLoop.Later(() => callback?.Invoke(AppLinkResult.For(url)));
             }
         }
@@ -110,8 +114,9 @@ namespace Facebook.Unity
             };
         }
 
-        internal static void Record(string name, float? value, Dictionary<string, object> parameters)
+        internal static void Record(string call, string name, float? value, Dictionary<string, object> parameters)
         {
+            Console.WriteLine("[Facebook] " + call + " " + name + (value == null ? "" : " " + value) + string.Concat((parameters ?? new Dictionary<string, object>()).Select(kv => " " + kv.Key + "=" + kv.Value)));
             Events.Add(new LoggedEvent
             {
                 Name = name,

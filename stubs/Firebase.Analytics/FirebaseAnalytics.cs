@@ -1,5 +1,6 @@
-// Stand-in for Firebase Analytics: records logged events with their parameters and the user properties.
+// Stand-in for Firebase Analytics: prints and records logged events with their parameters and the user properties.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Firebase.Analytics
 {
@@ -41,12 +42,14 @@ namespace Firebase.Analytics
             {
                 p[x.name] = x.value;
             }
+            System.Console.WriteLine("[Firebase] LogEvent " + name + string.Concat(p.Select(kv => " " + kv.Key + "=" + kv.Value)));
             FirebaseStandIn.Events.Add(new FirebaseStandIn.LoggedEvent { Name = name, Parameters = p });
         }
 
         public static void SetUserProperty(string name, string property)
         {
             FirebaseStandIn.UserProperties[name] = property;
+            System.Console.WriteLine("[Firebase] SetUserProperty " + name + "=" + property);
         }
     }
 

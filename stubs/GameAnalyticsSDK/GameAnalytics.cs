@@ -1,4 +1,4 @@
-// Stand-in for the GameAnalytics SDK: records initialisation, design and business events, and the custom dimensions.
+// Stand-in for the GameAnalytics SDK: prints and records initialisation, design and business events, and the custom dimensions.
 using System.Collections.Generic;
 
 namespace GameAnalyticsSDK
@@ -8,36 +8,43 @@ namespace GameAnalyticsSDK
         public static void Initialize()
         {
             GameAnalyticsStandIn.Initialized = true;
+            System.Console.WriteLine("[GameAnalytics] Initialize");
         }
 
         public static void NewDesignEvent(string eventName)
         {
+            System.Console.WriteLine("[GameAnalytics] NewDesignEvent " + eventName);
             GameAnalyticsStandIn.Record("Design", eventName, null);
         }
 
         public static void NewDesignEvent(string eventName, float eventValue)
         {
+            System.Console.WriteLine("[GameAnalytics] NewDesignEvent " + eventName + " " + eventValue);
             GameAnalyticsStandIn.Record("Design", eventName, eventValue);
         }
 
         public static void NewBusinessEvent(string currency, int amount, string itemType, string itemId, string cartType)
         {
+            System.Console.WriteLine("[GameAnalytics] NewBusinessEvent " + itemType + ":" + itemId + " " + amount + " " + currency + " " + cartType);
             GameAnalyticsStandIn.Record("Business", itemType + ":" + itemId, amount, currency, cartType);
         }
 
         public static void SetCustomDimension01(string customDimension)
         {
             GameAnalyticsStandIn.CustomDimension01 = customDimension;
+            System.Console.WriteLine("[GameAnalytics] SetCustomDimension01 " + customDimension);
         }
 
         public static void SetCustomDimension02(string customDimension)
         {
             GameAnalyticsStandIn.CustomDimension02 = customDimension;
+            System.Console.WriteLine("[GameAnalytics] SetCustomDimension02 " + customDimension);
         }
 
         public static void SetCustomDimension03(string customDimension)
         {
             GameAnalyticsStandIn.CustomDimension03 = customDimension;
+            System.Console.WriteLine("[GameAnalytics] SetCustomDimension03 " + customDimension);
         }
     }
 

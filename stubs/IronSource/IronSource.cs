@@ -1,4 +1,4 @@
-// Stand-in for the ironSource ads SDK's agent (init, interstitials, rewarded video), answering through the engine loop.
+// Stand-in for the ironSource ads SDK's agent (init, interstitials, rewarded video), printing each call and answering through the engine loop.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -193,6 +193,7 @@ public static class IronSourceStandIn
     internal static void Record(string call)
     {
         Calls.Add(call);
+        System.Console.WriteLine("[Ads] " + call.TrimEnd());
     }
 
     internal static void LoadRewarded()

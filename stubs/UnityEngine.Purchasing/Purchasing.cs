@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): the store API a store listener uses, answering through the engine loop.
+// Stand-in for Unity IAP (UnityEngine.Purchasing): the store API a store listener uses, printing each call and answering through the engine loop.
 using System;
 using System.Collections.Generic;
 
@@ -183,6 +183,7 @@ namespace UnityEngine.Purchasing
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var defs = new List<ProductDefinition>(builder.products);
+            Console.WriteLine("[Store] Initialize " + string.Join(" ", defs.ConvertAll(d => d.id + "=" + d.type)));
             SdkLoop.Later(() => StoreStandIn.Initialize(listener, defs), 2);
         }
     }

@@ -131,9 +131,9 @@ namespace UnityEngine.Purchasing
 
             public void InitiatePurchase(Product product)
             {
+                Console.WriteLine("[Store] InitiatePurchase " + (product == null ? "of an unknown product" : product.definition.id));
                 if (product == null)
                 {
-                    Console.WriteLine("[Store] InitiatePurchase: unknown product");
                     return;
                 }
                 if (busy || products.WithID(product.definition.id) != product || !product.availableToPurchase)
@@ -190,6 +190,7 @@ namespace UnityEngine.Purchasing
 
             public void ConfirmPendingPurchase(Product product)
             {
+                Console.WriteLine("[Store] ConfirmPendingPurchase " + (product == null ? "of no product" : product.transactionID));
                 var record = product == null ? null : Purchases.FindLast(p => p.Paid && p.TransactionID == product.transactionID);
                 if (record != null)
                 {
@@ -200,6 +201,7 @@ namespace UnityEngine.Purchasing
 
             public void RestoreTransactions(Action<bool> callback)
             {
+                Console.WriteLine("[Store] RestoreTransactions");
                 SdkLoop.Later(() =>
                 {
                     foreach (var product in products.all)
