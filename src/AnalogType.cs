@@ -1,4 +1,6 @@
-// What an AnalogController stick drives; the serialized default is Movement.
+/// <summary>
+/// What an AnalogController stick drives; the serialized default is Movement.
+/// </summary>
 public enum AnalogType
 {
     Movement

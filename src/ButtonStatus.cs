@@ -1,4 +1,6 @@
-// Press state a MultifuctionalButton reports; Pressing repeats every frame while held.
+/// <summary>
+/// Press state a MultifuctionalButton reports; Pressing repeats every frame while held.
+/// </summary>
 public enum ButtonStatus
 {
     None,

@@ -1,8 +1,10 @@
 using UnityEngine;
 
-// A filled circle sector, the player's target-area cone: Angle degrees wide starting AngleOffset
-// degrees from +x (90 is the ship's nose), Radius long, GradientColor at the centre fading to clear
-// at the rim. The mesh is rebuilt once after any value changes.
+/// <summary>
+/// A filled circle sector, the player's target-area cone: Angle degrees wide starting AngleOffset
+/// degrees from +x (90 is the ship's nose), Radius long, GradientColor at the centre fading to clear
+/// at the rim. The mesh is rebuilt once after any value changes.
+/// </summary>
 [RequireComponent(typeof(MeshFilter), typeof(MeshRenderer))]
 public class CircularMesh : MonoBehaviour
 {

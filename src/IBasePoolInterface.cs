@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// What every Pool<T> offers: park position, warm-up, and taking items out and back in.
+/// <summary>
+/// What every Pool<T> offers: park position, warm-up, and taking items out and back in.
+/// </summary>
 public interface IBasePoolInterface<T>
 {
     void SetInitialPosition(Vector3 initialPosition);

@@ -1,4 +1,6 @@
-// A tab of the tuning screen as TestSettingTabManager drives it.
+/// <summary>
+/// A tab of the tuning screen as TestSettingTabManager drives it.
+/// </summary>
 public interface ITestSettingTab
 {
     void Initialize(int tabIndex, Values values);

@@ -1,4 +1,6 @@
-// The goal a Condition skin waits for; SkinCollection.conditionLabelTexts holds the label of each.
+/// <summary>
+/// The goal a Condition skin waits for; SkinCollection.conditionLabelTexts holds the label of each.
+/// </summary>
 public enum SkinCondition
 {
     Kill,

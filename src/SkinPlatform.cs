@@ -1,4 +1,6 @@
-// The social page whose first visit unlocks a Platform skin.
+/// <summary>
+/// The social page whose first visit unlocks a Platform skin.
+/// </summary>
 public enum SkinPlatform
 {
     Facebook,

@@ -1,7 +1,9 @@
 using UnityEngine;
 
-// One skin of the SkinStore. The asset's name is the skin's key: its open state is kept in
-// PlayerPrefs under "Skin_<name>", the same key SkinItem.Opened uses.
+/// <summary>
+/// One skin of the SkinStore. The asset's name is the skin's key: its open state is kept in
+/// PlayerPrefs under "Skin_<name>", the same key SkinItem.Opened uses.
+/// </summary>
 [CreateAssetMenu(fileName = "SkinSettings", menuName = "SkinSystem/SkinSettings")]
 public class SkinSettings : ScriptableObject
 {

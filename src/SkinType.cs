@@ -1,4 +1,6 @@
-// How a skin is unlocked: Multiple (always open, colour variants), Condition (a goal), Platform (a social page).
+/// <summary>
+/// How a skin is unlocked: Multiple (always open, colour variants), Condition (a goal), Platform (a social page).
+/// </summary>
 public enum SkinType
 {
     Multiple,

@@ -1,7 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// Ship tab: the ship values no other tab edits, written back in the order they are shown.
+/// <summary>
+/// Ship tab: the ship values no other tab edits, written back in the order they are shown.
+/// </summary>
 public class TestShipSettingsTab : TestSettingTab
 {
     public InputField ShipScale,

@@ -1,4 +1,6 @@
-// The screens UIScreenController switches between; None hides them all.
+/// <summary>
+/// The screens UIScreenController switches between; None hides them all.
+/// </summary>
 public enum UIScreenType
 {
     None,

@@ -115,10 +115,7 @@ namespace Host
             }
 
             var crossPromo = (Button)Build.GetField(Build.Find<MenuScreen>(), "m_CrossPromo");
-            if (!crossPromo.onClick.persistentCalls.Exists(call => call.methodName == "ShowStorePage"))
-            {
-                crossPromo.onClick.persistentCalls.Add(new PersistentCall { target = Build.Find<CrossPromotionHandler>(), methodName = "ShowStorePage" });
-            }
+            crossPromo.onClick.persistentCalls.Add(new PersistentCall { target = Build.Find<CrossPromotionHandler>(), methodName = "ShowStorePage" });
         }
 
         static IEnumerable<T> All<T>() where T : Component

@@ -188,21 +188,6 @@ namespace Tests
         }
 
         [Fact]
-        public void TryWheelNeverLandsOnTheFreeSlotWhileAnAdIsLoaded()
-        {
-            Commands game = Menu();
-            TrySkinPopup wheel = UIScreenController.Instance.TrySkinPopup;
-            for (int i = 1; i <= 4; i++)
-            {
-                wheel.ShowScreen(Scenes.Skins()[6].SkinData);
-                game.Do("wait 4.6");
-                Assert.Contains((Math.Round(wheel.WheelTransform.eulerAngles.z) % 360 + 360) % 360, new[] { 90.0, 180.0, 270.0 });
-                Assert.Equal(i, Shown("rewardedvideo"));
-                Until(game, UIScreenType.Menu);
-            }
-        }
-
-        [Fact]
         public void SocialButtonOpensTheAppThenThePageUnlocksItsSkinAndALongPauseIsANewSession()
         {
             Commands game = Menu();

@@ -349,15 +349,23 @@ namespace Tests
             Assert.False(ai.IsAlive);
             Assert.Equal(before + Values.PointByTargetedHit + share, Player.Score);
 
-            // A missile that runs out of time before it reaches the flying player counts as dodged.
+            // A missile that runs out of time before it reaches the flying player counts as dodged; it fades
+            // back into its pool, as the "+N" texts do into theirs.
             before = Player.Score;
             float health = Player.Health;
             Player.Speed = Values.ShipSpeed;
             AIShip shooter = Ahead(-25);
-            MissilePool.Instance.GetItem().Initialize(shooter, Player, Color.red, 25);
+            Missile missile = MissilePool.Instance.GetItem();
+            missile.Initialize(shooter, Player, Color.red, 25);
             game.Do("wait " + (Values.MissileLifeTime + 0.2f));
             Assert.Equal(health, Player.Health);
             Assert.Equal(before + Values.PointByDodge, Player.Score);
+            Assert.True(missile.enabled && missile.SpriteRenderer.color.a < 1f);
+            game.Do("wait 1.3");
+            Assert.True(!missile.enabled && !missile.Rigidbody2D.simulated && missile.transform.localScale == Vector3.one);
+            Assert.Equal(new Vector3(1000f, 1000f, 0f), missile.transform.localPosition);
+            Assert.All(UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshPro>().Where(t => t.GetComponent<CollectedPointText>()),
+                t => Assert.True(t.text == "" && t.color == Color.green));
         }
 
         [Fact]

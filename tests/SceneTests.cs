@@ -49,10 +49,19 @@ namespace Tests
             Commands game = Game.Start();
             game.PlayFirstRound();
             game.Do("wait 40");
+            GameManager first = GameManager.Instance;
             game.Do("tap Test");
             game.Do("wait 0.1");
             Assert.Equal(0, Engine.ActiveScene);
             Assert.NotNull(TestSettingTabManager.Instance);
+
+            // Back in the game, the new scene's manager and pools run the next round.
+            game.Do("tap Play");
+            game.Do("wait 0.1");
+            game.Do("tap Menu/Container/Play");
+            game.Do("wait 2");
+            Assert.True(GameManager.Instance != first && GameManager.Instance.Player.IsAlive);
+            Assert.All(AIPool.Instance.AIOnField, ai => Assert.Same(GameManager.Instance.ShipContainer, ai.transform.parent));
         }
     }
 }

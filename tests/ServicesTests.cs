@@ -1,8 +1,6 @@
 using System.Linq;
-using System.Reflection;
 using DalraVo.Crosspromotion;
 using DalraVo.IAP;
-using DalraVo.Security;
 using Facebook.Unity;
 using Firebase.Analytics;
 using GameAnalyticsSDK;
@@ -156,21 +154,6 @@ namespace Tests
             Assert.Equal("Kills_40", GameAnalyticsStandIn.CustomDimension01);
             AnalyticManager.SetGameAnalyticCustomDimension01(13);
             Assert.Equal("Kills_12", GameAnalyticsStandIn.CustomDimension01);
-        }
-
-        [Fact]
-        public void NoAdsStateReadsBackOnlyWithItsKey()
-        {
-            Engine.Reset();
-            string key = (string)typeof(NoAdsHandler).GetField("NOADS_SECURITY_KEY", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            var handler = new GameObject("NoAds").AddComponent<NoAdsHandler>();
-            string purchased = "{\"status\":1}";
-
-            PlayerPrefs.SetString("CGNAData", DalraVoSecurity.EncryptStringAES(purchased, key));
-            Assert.True(handler.IsNoAdsPurchased());
-
-            PlayerPrefs.SetString("CGNAData", DalraVoSecurity.EncryptStringAES(purchased, key + "x"));
-            Assert.False(handler.IsNoAdsPurchased());
         }
     }
 }

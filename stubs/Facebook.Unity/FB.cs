@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK for Unity: init, app activation, app events and purchases printed and recorded, app links from a setting.
+// Stand-in for the Facebook SDK for Unity: init, app activation, app events and purchases printed (events also recorded), the app link from a setting.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,7 +44,6 @@ namespace Facebook.Unity
 
         public static void Init(InitDelegate onInitComplete = null)
         {
-            FacebookStandIn.InitCalls++;
             Console.WriteLine("[Facebook] Init");
             SdkLoop.Later(() =>
             {
@@ -81,9 +80,8 @@ namespace Facebook.Unity
         {
             public static void FetchDeferredAppLinkData(FacebookDelegate<IAppLinkResult> callback)
             {
-                string url = FacebookStandIn.DeferredAppLink;
-                Console.WriteLine("[Facebook] FetchDeferredAppLinkData answers " + (url ?? "no link"));
-                SdkLoop.Later(() => callback?.Invoke(AppLinkResult.For(url)));
+                Console.WriteLine("[Facebook] FetchDeferredAppLinkData answers no link");
+                SdkLoop.Later(() => callback?.Invoke(AppLinkResult.For(null)));
             }
         }
     }
@@ -93,22 +91,17 @@ namespace Facebook.Unity
         public class LoggedEvent
         {
             public string Name;
-            public float? ValueToSum;
             public Dictionary<string, object> Parameters;
-            public bool BeforeInit;
         }
 
         public static string AppLink;
-        public static string DeferredAppLink;
-        public static int InitCalls;
         public static readonly List<LoggedEvent> Events = new List<LoggedEvent>();
 
         static FacebookStandIn()
         {
             UnityEngine.Engine.Resetting += () =>
             {
-                AppLink = DeferredAppLink = null;
-                InitCalls = 0;
+                AppLink = null;
                 Events.Clear();
                 FB.IsInitialized = false;
             };
@@ -116,14 +109,9 @@ namespace Facebook.Unity
 
         internal static void Record(string call, string name, float? value, Dictionary<string, object> parameters)
         {
-            Console.WriteLine("[Facebook] " + call + " " + name + (value == null ? "" : " " + value) + string.Concat((parameters ?? new Dictionary<string, object>()).Select(kv => " " + kv.Key + "=" + kv.Value)));
-            Events.Add(new LoggedEvent
-            {
-                Name = name,
-                ValueToSum = value,
-                Parameters = parameters == null ? new Dictionary<string, object>() : new Dictionary<string, object>(parameters),
-                BeforeInit = !FB.IsInitialized
-            });
+            var p = parameters == null ? new Dictionary<string, object>() : new Dictionary<string, object>(parameters);
+            Console.WriteLine("[Facebook] " + call + " " + name + (value == null ? "" : " " + value) + string.Concat(p.Select(kv => " " + kv.Key + "=" + kv.Value)));
+            Events.Add(new LoggedEvent { Name = name, Parameters = p });
         }
     }
 }

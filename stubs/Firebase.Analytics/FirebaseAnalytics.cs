@@ -1,4 +1,4 @@
-// Stand-in for Firebase Analytics: prints and records logged events with their parameters and the user properties.
+// Stand-in for Firebase Analytics: prints logged events with their parameters and the user properties; records the events.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -48,7 +48,6 @@ namespace Firebase.Analytics
 
         public static void SetUserProperty(string name, string property)
         {
-            FirebaseStandIn.UserProperties[name] = property;
             System.Console.WriteLine("[Firebase] SetUserProperty " + name + "=" + property);
         }
     }
@@ -62,15 +61,10 @@ namespace Firebase.Analytics
         }
 
         public static readonly List<LoggedEvent> Events = new List<LoggedEvent>();
-        public static readonly Dictionary<string, string> UserProperties = new Dictionary<string, string>();
 
         static FirebaseStandIn()
         {
-            UnityEngine.Engine.Resetting += () =>
-            {
-                Events.Clear();
-                UserProperties.Clear();
-            };
+            UnityEngine.Engine.Resetting += Events.Clear;
         }
     }
 }

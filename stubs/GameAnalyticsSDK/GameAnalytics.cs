@@ -1,5 +1,6 @@
-// Stand-in for the GameAnalytics SDK: prints and records initialisation, design and business events, and the custom dimensions.
+// Stand-in for the GameAnalytics SDK: prints initialisation, design and business events and the custom dimensions; records the events and the kill and score dimensions.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GameAnalyticsSDK
 {
@@ -7,26 +8,22 @@ namespace GameAnalyticsSDK
     {
         public static void Initialize()
         {
-            GameAnalyticsStandIn.Initialized = true;
             System.Console.WriteLine("[GameAnalytics] Initialize");
         }
 
         public static void NewDesignEvent(string eventName)
         {
-            System.Console.WriteLine("[GameAnalytics] NewDesignEvent " + eventName);
-            GameAnalyticsStandIn.Record("Design", eventName, null);
+            GameAnalyticsStandIn.Record("NewDesignEvent", eventName);
         }
 
         public static void NewDesignEvent(string eventName, float eventValue)
         {
-            System.Console.WriteLine("[GameAnalytics] NewDesignEvent " + eventName + " " + eventValue);
-            GameAnalyticsStandIn.Record("Design", eventName, eventValue);
+            GameAnalyticsStandIn.Record("NewDesignEvent", eventName, eventValue.ToString());
         }
 
         public static void NewBusinessEvent(string currency, int amount, string itemType, string itemId, string cartType)
         {
-            System.Console.WriteLine("[GameAnalytics] NewBusinessEvent " + itemType + ":" + itemId + " " + amount + " " + currency + " " + cartType);
-            GameAnalyticsStandIn.Record("Business", itemType + ":" + itemId, amount, currency, cartType);
+            GameAnalyticsStandIn.Record("NewBusinessEvent", itemType + ":" + itemId, amount.ToString(), currency, cartType);
         }
 
         public static void SetCustomDimension01(string customDimension)
@@ -43,7 +40,6 @@ namespace GameAnalyticsSDK
 
         public static void SetCustomDimension03(string customDimension)
         {
-            GameAnalyticsStandIn.CustomDimension03 = customDimension;
             System.Console.WriteLine("[GameAnalytics] SetCustomDimension03 " + customDimension);
         }
     }
@@ -52,41 +48,25 @@ namespace GameAnalyticsSDK
     {
         public class Event
         {
-            public string Kind;
             public string Id;
-            public float? Value;
-            public string[] Extra;
-            public string Dimension01, Dimension02, Dimension03;
-            public bool BeforeInit;
         }
 
-        public static bool Initialized;
-        public static string CustomDimension01, CustomDimension02, CustomDimension03;
+        public static string CustomDimension01, CustomDimension02;
         public static readonly List<Event> Events = new List<Event>();
 
         static GameAnalyticsStandIn()
         {
             UnityEngine.Engine.Resetting += () =>
             {
-                Initialized = false;
-                CustomDimension01 = CustomDimension02 = CustomDimension03 = null;
+                CustomDimension01 = CustomDimension02 = null;
                 Events.Clear();
             };
         }
 
-        internal static void Record(string kind, string id, float? value, params string[] extra)
+        internal static void Record(string call, string id, params string[] extra)
         {
-            Events.Add(new Event
-            {
-                Kind = kind,
-                Id = id,
-                Value = value,
-                Extra = extra,
-                Dimension01 = CustomDimension01,
-                Dimension02 = CustomDimension02,
-                Dimension03 = CustomDimension03,
-                BeforeInit = !Initialized
-            });
+            System.Console.WriteLine("[GameAnalytics] " + call + " " + string.Join(" ", extra.Prepend(id)));
+            Events.Add(new Event { Id = id });
         }
     }
 }

@@ -9,7 +9,7 @@ public class IronSource
 
     public void init(string appKey, params string[] adUnits)
     {
-        IronSourceStandIn.Record("init " + appKey + " " + string.Join(",", adUnits));
+        IronSourceStandIn.Print("init " + appKey + " " + string.Join(",", adUnits));
         foreach (var unit in adUnits)
         {
             if (IronSourceStandIn.initialized.Add(unit) && unit == IronSourceAdUnits.REWARDED_VIDEO)
@@ -21,17 +21,17 @@ public class IronSource
 
     public void shouldTrackNetworkState(bool track)
     {
-        IronSourceStandIn.Record("shouldTrackNetworkState " + track);
+        IronSourceStandIn.Print("shouldTrackNetworkState " + track);
     }
 
     public void reportAppStarted()
     {
-        IronSourceStandIn.Record("reportAppStarted");
+        IronSourceStandIn.Print("reportAppStarted");
     }
 
     public void onApplicationPause(bool isPaused)
     {
-        IronSourceStandIn.Record("onApplicationPause " + isPaused);
+        IronSourceStandIn.Print("onApplicationPause " + isPaused);
     }
 
     public bool isRewardedVideoAvailable()
@@ -41,7 +41,7 @@ public class IronSource
 
     public void showRewardedVideo(string placementName = null)
     {
-        IronSourceStandIn.Record("showRewardedVideo " + placementName);
+        IronSourceStandIn.Print("showRewardedVideo " + placementName);
         if (!IronSourceStandIn.rewardedAvailable)
         {
             SdkLoop.Later(() => IronSourceEvents.RaiseRewardedShowFailed(new IronSourceError(509, "No ads to show")));
@@ -60,7 +60,7 @@ public class IronSource
 
     public void loadInterstitial()
     {
-        IronSourceStandIn.Record("loadInterstitial");
+        IronSourceStandIn.Print("loadInterstitial");
         SdkLoop.Later(() =>
         {
             if (!IronSourceStandIn.initialized.Contains(IronSourceAdUnits.INTERSTITIAL))
@@ -86,7 +86,7 @@ public class IronSource
 
     public void showInterstitial(string placementName = null)
     {
-        IronSourceStandIn.Record("showInterstitial " + placementName);
+        IronSourceStandIn.Print("showInterstitial " + placementName);
         if (!IronSourceStandIn.interstitialReady)
         {
             SdkLoop.Later(() => IronSourceEvents.RaiseInterstitialShowFailed(new IronSourceError(509, "No ads to show")));
@@ -169,7 +169,6 @@ public static class IronSourceStandIn
 
     public static bool Fill = true;
     public static readonly List<Show> Shows = new List<Show>();
-    public static readonly List<string> Calls = new List<string>();
     internal static readonly HashSet<string> initialized = new HashSet<string>();
     internal static bool rewardedAvailable, interstitialReady;
 
@@ -179,7 +178,6 @@ public static class IronSourceStandIn
         {
             Fill = true;
             Shows.Clear();
-            Calls.Clear();
             initialized.Clear();
             rewardedAvailable = interstitialReady = false;
         };
@@ -190,9 +188,8 @@ public static class IronSourceStandIn
         get { return Fill && Application.internetReachability != NetworkReachability.NotReachable; }
     }
 
-    internal static void Record(string call)
+    internal static void Print(string call)
     {
-        Calls.Add(call);
         System.Console.WriteLine("[Ads] " + call.TrimEnd());
     }
 

@@ -1,6 +1,4 @@
-// Stand-in for the Nice Vibrations haptics plugin: records each haptic the game asks for.
-using System.Collections.Generic;
-
+// Stand-in for the Nice Vibrations haptics plugin: a headless device has nothing to vibrate.
 namespace MoreMountains.NiceVibrations
 {
     public enum HapticTypes
@@ -14,17 +12,6 @@ namespace MoreMountains.NiceVibrations
     {
         public static void Haptic(HapticTypes type)
         {
-            NiceVibrationsStandIn.Haptics.Add(type);
-        }
-    }
-
-    public static class NiceVibrationsStandIn
-    {
-        public static readonly List<HapticTypes> Haptics = new List<HapticTypes>();
-
-        static NiceVibrationsStandIn()
-        {
-            UnityEngine.Engine.Resetting += Haptics.Clear;
         }
     }
 }

@@ -14,9 +14,8 @@ public class OneSignal
 
     public class UnityBuilder
     {
-        internal string appID, googleProjectNumber;
+        internal string appID;
         internal NotificationOpened opened;
-        internal OSInFocusDisplayOption inFocus = OSInFocusDisplayOption.InAppAlert;
 
         public UnityBuilder HandleNotificationOpened(NotificationOpened inNotificationOpenedDelegate)
         {
@@ -26,7 +25,6 @@ public class OneSignal
 
         public UnityBuilder InFocusDisplaying(OSInFocusDisplayOption display)
         {
-            inFocus = display;
             return this;
         }
 
@@ -38,7 +36,7 @@ public class OneSignal
 
     public static UnityBuilder StartInit(string appID, string googleProjectNumber = null)
     {
-        return new UnityBuilder { appID = appID, googleProjectNumber = googleProjectNumber };
+        return new UnityBuilder { appID = appID };
     }
 }
 
@@ -69,9 +67,6 @@ public class OSNotificationOpenedResult
 public static class OneSignalStandIn
 {
     public static bool Initialized;
-    public static string AppId, GoogleProjectNumber;
-    public static OneSignal.OSInFocusDisplayOption InFocusDisplay;
-    public static int Delivered;
     static OneSignal.NotificationOpened s_Opened;
     static readonly List<OSNotificationOpenedResult> s_Waiting = new List<OSNotificationOpenedResult>();
 
@@ -80,9 +75,6 @@ public static class OneSignalStandIn
         UnityEngine.Engine.Resetting += () =>
         {
             Initialized = false;
-            AppId = GoogleProjectNumber = null;
-            InFocusDisplay = OneSignal.OSInFocusDisplayOption.InAppAlert;
-            Delivered = 0;
             s_Opened = null;
             s_Waiting.Clear();
         };
@@ -91,11 +83,8 @@ public static class OneSignalStandIn
     internal static void Init(OneSignal.UnityBuilder b)
     {
         Initialized = true;
-        AppId = b.appID;
-        GoogleProjectNumber = b.googleProjectNumber;
-        InFocusDisplay = b.inFocus;
         s_Opened = b.opened;
-        System.Console.WriteLine("[OneSignal] initialised for " + AppId);
+        System.Console.WriteLine("[OneSignal] initialised for " + b.appID);
         var waiting = s_Waiting.ToArray();
         s_Waiting.Clear();
         foreach (var r in waiting)
@@ -122,7 +111,6 @@ public static class OneSignalStandIn
     {
         if (s_Opened != null)
         {
-            Delivered++;
             s_Opened(result);
         }
     }

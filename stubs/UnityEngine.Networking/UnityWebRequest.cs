@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine's UnityWebRequest and its handlers (headless; requests go to WebServers, never to a real network).
-using System.Collections.Generic;
 using System.Text;
 
 namespace UnityEngine.Networking
@@ -52,7 +51,6 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest
     {
-        private readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
         private int m_SentFrame = -1;
         private bool m_Done;
 
@@ -70,7 +68,10 @@ namespace UnityEngine.Networking
         public long responseCode { get; private set; }
         public string error { get; private set; }
 
-        public void SetRequestHeader(string name, string value) => m_Headers[name] = value;
+        // No stand-in server reads a header.
+        public void SetRequestHeader(string name, string value)
+        {
+        }
 
         public UnityWebRequestAsyncOperation Send()
         {
@@ -88,7 +89,6 @@ namespace UnityEngine.Networking
                 {
                     method = method,
                     url = url,
-                    headers = new Dictionary<string, string>(m_Headers),
                     body = uploadHandler?.data,
                 };
                 WebResponseData response = WebServers.Answer(request, out string failure);

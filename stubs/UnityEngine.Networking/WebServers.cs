@@ -9,7 +9,6 @@ namespace UnityEngine.Networking
     {
         public string method;
         public string url;
-        public Dictionary<string, string> headers;
         public byte[] body;
 
         public string text => body == null ? "" : Encoding.UTF8.GetString(body);
@@ -31,7 +30,7 @@ namespace UnityEngine.Networking
         }
     }
 
-    // A handler answers every request to its host; a null answer is a server that never replies.
+    // A handler answers every request to its host.
     // Unknown hosts and Application.internetReachability == NotReachable fail as connection errors.
     public static class WebServers
     {
@@ -59,11 +58,7 @@ namespace UnityEngine.Networking
             else
             {
                 WebResponseData response = handler(request);
-                if (response == null)
-                {
-                    error = "Request timeout";
-                }
-                else if (response.code >= 400)
+                if (response.code >= 400)
                 {
                     error = "HTTP/1.1 " + response.code;
                 }

@@ -18,7 +18,6 @@ namespace UnityEngine.Purchasing
             public string Receipt;
             public PurchaseProcessingResult? Result;
             public bool Confirmed;
-            public bool Restored;
         }
 
         public static readonly List<Purchase> Purchases = new List<Purchase>();
@@ -124,11 +123,6 @@ namespace UnityEngine.Purchasing
                 return this is T t ? t : default(T);
             }
 
-            public void InitiatePurchase(string productId)
-            {
-                InitiatePurchase(products.WithID(productId));
-            }
-
             public void InitiatePurchase(Product product)
             {
                 Console.WriteLine("[Store] InitiatePurchase " + (product == null ? "of an unknown product" : product.definition.id));
@@ -177,7 +171,7 @@ namespace UnityEngine.Purchasing
 
             internal void Deliver(Product product, bool restored)
             {
-                var record = new Purchase { ProductId = product.definition.id, Paid = true, TransactionID = product.transactionID, Receipt = product.receipt, Restored = restored };
+                var record = new Purchase { ProductId = product.definition.id, Paid = true, TransactionID = product.transactionID, Receipt = product.receipt };
                 Purchases.Add(record);
                 Console.WriteLine("[Store] purchase of " + product.definition.id + (restored ? " restored: " : " paid: ") + product.transactionID);
                 record.Result = listener.ProcessPurchase(new PurchaseEventArgs(product));

@@ -1,15 +1,8 @@
 // Stand-in for the Unity engine's SceneManager: a load runs at the end of the frame through the host's scene builders.
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public int buildIndex { get; internal set; }
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(int sceneBuildIndex) => Engine.RequestScene(sceneBuildIndex);
-
-        public static Scene GetActiveScene() => new Scene { buildIndex = Engine.ActiveScene };
     }
 }

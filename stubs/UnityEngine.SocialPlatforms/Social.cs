@@ -13,10 +13,8 @@ namespace UnityEngine.SocialPlatforms
 
     public static class SocialStandIn
     {
-        public static bool SignInSucceeds = true;
         public static string ActivePlatform;
         public static readonly Dictionary<string, long> Scores = new Dictionary<string, long>();
-        public static readonly Dictionary<string, double> Achievements = new Dictionary<string, double>();
         public static int LeaderboardShows;
         internal static bool authenticated;
 
@@ -24,10 +22,8 @@ namespace UnityEngine.SocialPlatforms
         {
             Engine.Resetting += () =>
             {
-                SignInSucceeds = true;
                 ActivePlatform = null;
                 Scores.Clear();
-                Achievements.Clear();
                 LeaderboardShows = 0;
                 authenticated = false;
             };
@@ -42,7 +38,7 @@ namespace UnityEngine.SocialPlatforms
         {
             SdkLoop.Later(() =>
             {
-                bool ok = SocialStandIn.ActivePlatform != null && SocialStandIn.SignInSucceeds;
+                bool ok = SocialStandIn.ActivePlatform != null;
                 SocialStandIn.authenticated |= ok;
                 Console.WriteLine("[Social] sign-in " + (ok ? "succeeded" : "failed"));
                 if (callback != null)
@@ -79,12 +75,6 @@ namespace UnityEngine
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             bool ok = SocialStandIn.authenticated && achievementID != null;
-            if (ok)
-            {
-                double had;
-                SocialStandIn.Achievements.TryGetValue(achievementID, out had);
-                SocialStandIn.Achievements[achievementID] = Math.Max(had, progress);
-            }
             SdkLoop.Later(() => callback?.Invoke(ok));
         }
 

@@ -23,13 +23,10 @@ namespace UnityEngine.Video
 
     public class VideoPlayer : Behaviour
     {
-        public delegate void EventHandler(VideoPlayer source);
-
         public VideoClip clip;
         public bool playOnAwake = true;
         public bool isLooping;
         public double time;
-        public event EventHandler loopPointReached;
 
         public bool isPlaying { get; private set; }
         public double length => clip != null ? clip.length : 0;
@@ -70,7 +67,6 @@ namespace UnityEngine.Video
             {
                 time = isLooping ? time % length : length;
                 isPlaying = isLooping;
-                loopPointReached?.Invoke(this);
             }
         }
     }

@@ -2,8 +2,10 @@ using UnityEngine;
 
 namespace DalraVo.Crosspromotion
 {
-    // The app's cross-promotion account: API key and secret (32 characters each; the secret is the
-    // payload encryption key) and the build number sent with every action.
+    /// <summary>
+    /// The app's cross-promotion account: API key and secret (32 characters each; the secret is the
+    /// payload encryption key) and the build number sent with every action.
+    /// </summary>
     [CreateAssetMenu(fileName = "CrossPromotionConfig", menuName = "DalraVo/CrossPromotionConfig")]
     public class CrossPromotionConfig : ScriptableObject
     {

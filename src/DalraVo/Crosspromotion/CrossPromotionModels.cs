@@ -4,15 +4,19 @@ using CrossPromotionActionMeta = DalraVo.IAP.IAPValidationMeta;
 
 namespace DalraVo.Crosspromotion
 {
-    // The cross-promotion server's wire format: field names are the JSON keys JsonUtility writes
-    // and reads. Requests and replies travel as {"data":"<encrypted JSON>"}.
+    /// <summary>
+    /// The cross-promotion server's wire format: field names are the JSON keys JsonUtility writes
+    /// and reads. Requests and replies travel as {"data":"(encrypted JSON)"}.
+    /// </summary>
     [Serializable]
     public class Data
     {
         public string data;
     }
 
-    // An ad request: {"action":"REQUEST","meta":{...},"placement":{"position":"CENTER_LEFT"}}.
+    /// <summary>
+    /// An ad request: {"action":"REQUEST","meta":{...},"placement":{"position":"CENTER_LEFT"}}.
+    /// </summary>
     [Serializable]
     internal class CrossPromotionRequestAction
     {
@@ -39,7 +43,9 @@ namespace DalraVo.Crosspromotion
         }
     }
 
-    // A click report: {"action":"CLICK","meta":{...},"data":{"req_id":..,"strategy":{..},"campaign":{..}}}.
+    /// <summary>
+    /// A click report: {"action":"CLICK","meta":{...},"data":{"req_id":..,"strategy":{..},"campaign":{..}}}.
+    /// </summary>
     [Serializable]
     internal class CrossPromotionClickAction
     {
@@ -88,7 +94,9 @@ namespace DalraVo.Crosspromotion
         }
     }
 
-    // The campaign a click reports carries the same id and version as a strategy.
+    /// <summary>
+    /// The campaign a click reports carries the same id and version as a strategy.
+    /// </summary>
     [Serializable]
     public class CrossPromotionActionCampaign : CrossPromotionActionStrategy
     {
@@ -97,7 +105,9 @@ namespace DalraVo.Crosspromotion
         }
     }
 
-    // Every reply carries a status: "FILL" for an ad, anything else (such as "NO_FILL") for none.
+    /// <summary>
+    /// Every reply carries a status: "FILL" for an ad, anything else (such as "NO_FILL") for none.
+    /// </summary>
     [Serializable]
     public class CrossPromotionResponse
     {
@@ -127,7 +137,9 @@ namespace DalraVo.Crosspromotion
         public string store_url;
     }
 
-    // The body of a 4xx reply.
+    /// <summary>
+    /// The body of a 4xx reply.
+    /// </summary>
     [Serializable]
     public class CrossPromotionErrorResponse
     {
@@ -136,7 +148,9 @@ namespace DalraVo.Crosspromotion
         public string message;
     }
 
-    // A loaded ad: the fill reply, its downloaded image, and whether it has been shown.
+    /// <summary>
+    /// A loaded ad: the fill reply, its downloaded image, and whether it has been shown.
+    /// </summary>
     public class CrossPromotionResult
     {
         public CrossPromotionFillResponse response;

@@ -1,6 +1,8 @@
 namespace DalraVo.IAP
 {
-    // The validation server's verdict on a receipt: bought, not decided yet, or refused.
+    /// <summary>
+    /// The validation server's verdict on a receipt: bought, not decided yet, or refused.
+    /// </summary>
     public enum IAPServerValidationResult
     {
         VERIFIED,

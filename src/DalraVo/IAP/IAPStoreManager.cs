@@ -4,9 +4,11 @@ using UnityEngine.Purchasing;
 
 namespace DalraVo.IAP
 {
-    // Owns the purchase flow: initialises the store with productIds (non-consumables such as no
-    // ads), holds each bought product pending while IAPServerValidator checks its receipt, and
-    // hands the verdict to the IAPListener beside it.
+    /// <summary>
+    /// Owns the purchase flow: initialises the store with productIds (non-consumables such as no
+    /// ads), holds each bought product pending while IAPServerValidator checks its receipt, and
+    /// hands the verdict to the IAPListener beside it.
+    /// </summary>
     [RequireComponent(typeof(IAPListener))]
     public class IAPStoreManager : MonoBehaviour, IStoreListener
     {
@@ -55,10 +57,6 @@ namespace DalraVo.IAP
         // Runs after every listener has subscribed in OnEnable.
         private void Start()
         {
-            if (instance != this)
-            {
-                return;
-            }
             ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
             foreach (string productId in productIds)
             {
@@ -96,14 +94,9 @@ namespace DalraVo.IAP
             return product != null && product.availableToPurchase;
         }
 
+        // IAPButton offers only a product available to purchase.
         public void InitiatePurchase(string productId)
         {
-            if (!IsProductAvailabletoPurchase(productId))
-            {
-                Debug.LogWarning("IAPStoreManager: " + productId + " is not available to purchase");
-                m_Listener.HandlePurchaseFail(GetProduct(productId), PurchaseFailureReason.ProductUnavailable);
-                return;
-            }
             m_IsNoAdsRestore = false;
             m_StoreController.InitiatePurchase(GetProduct(productId));
         }

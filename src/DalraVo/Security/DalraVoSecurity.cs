@@ -4,10 +4,12 @@ using System.Text;
 
 namespace DalraVo.Security
 {
-    // The game's text encryption (no-ads state, receipt validation and cross-promotion payloads):
-    // AES-256-GCM under a key derived from the key string with PBKDF2-SHA256 (fixed salt
-    // "DalraVo.Security", 1000 rounds); the result is base64 of nonce (12) | tag (16) | cipher, so
-    // it travels in JSON and PlayerPrefs. Decrypting with a wrong key or damaged text throws.
+    /// <summary>
+    /// The game's text encryption (no-ads state, receipt validation and cross-promotion payloads):
+    /// AES-256-GCM under a key derived from the key string with PBKDF2-SHA256 (fixed salt
+    /// "DalraVo.Security", 1000 rounds); the result is base64 of nonce (12) | tag (16) | cipher, so
+    /// it travels in JSON and PlayerPrefs. Decrypting with a wrong key or damaged text throws.
+    /// </summary>
     public static class DalraVoSecurity
     {
         private const int NonceSize = 12;
@@ -30,10 +32,6 @@ namespace DalraVo.Security
         public static string DecryptStringAES(string cipherText, string key)
         {
             byte[] input = Convert.FromBase64String(cipherText);
-            if (input.Length < NonceSize + TagSize)
-            {
-                throw new CryptographicException("Cipher text is too short");
-            }
             byte[] plain = new byte[input.Length - NonceSize - TagSize];
             using (AesGcm aes = new AesGcm(DeriveKey(key), TagSize))
             {

@@ -56,9 +56,9 @@ namespace UnityEngine
             {
                 if (m_Until < 0)
                 {
-                    m_Until = Time.s_Realtime + m_Seconds;
+                    m_Until = Time.s_Unscaled + m_Seconds;
                 }
-                if (Time.s_Realtime < m_Until - 1e-5)
+                if (Time.s_Unscaled < m_Until - 1e-5)
                 {
                     return true;
                 }

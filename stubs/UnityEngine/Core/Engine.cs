@@ -148,7 +148,6 @@ namespace UnityEngine
             // The device's own clock goes on too, for the scripts that read the date.
             System.Threading.Thread.Sleep(TimeSpan.FromSeconds(seconds));
             Time.s_Unscaled += seconds;
-            Time.s_Realtime += seconds;
             Broadcast("OnApplicationPause", false);
         }
 
@@ -310,8 +309,6 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour target, string method, float time) => s_Invokes.Add((target, method, Time.s_Time + time));
 
-        internal static void CancelInvoke(MonoBehaviour target) => s_Invokes.RemoveAll(i => i.target == target);
-
         static void RunInvokes()
         {
             var due = s_Invokes.FindAll(i => i.due <= Time.s_Time + 1e-6);
@@ -377,7 +374,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        internal static double s_Time, s_Unscaled, s_Realtime, s_FixedAccum;
+        internal static double s_Time, s_Unscaled, s_FixedAccum;
         internal static float s_Delta, s_UnscaledDelta;
         internal static int s_Frame;
         internal static bool s_InFixed;
@@ -389,8 +386,6 @@ namespace UnityEngine
         public static float unscaledTime => (float)s_Unscaled;
 
         public static float unscaledDeltaTime => s_UnscaledDelta;
-
-        public static float realtimeSinceStartup => (float)s_Realtime;
 
         public static int frameCount => s_Frame;
 
@@ -405,12 +400,11 @@ namespace UnityEngine
             s_UnscaledDelta = Engine.FrameTime;
             s_Time += s_Delta;
             s_Unscaled += Engine.FrameTime;
-            s_Realtime += Engine.FrameTime;
         }
 
         internal static void Clear()
         {
-            s_Time = s_Unscaled = s_Realtime = s_FixedAccum = 0;
+            s_Time = s_Unscaled = s_FixedAccum = 0;
             s_Delta = s_UnscaledDelta = 0f;
             s_Frame = 0;
             s_InFixed = false;
@@ -419,30 +413,29 @@ namespace UnityEngine
         }
     }
 
+    // The game's log goes nowhere in the host; exceptions are reported as the engine's errors.
     public static class Debug
     {
-        public static bool Enabled;
+        public static void Log(object message)
+        {
+        }
 
-        public static void Log(object message) => Write("Log", message);
+        public static void LogWarning(object message)
+        {
+        }
 
-        public static void LogWarning(object message) => Write("Warning", message);
+        public static void LogError(object message)
+        {
+        }
 
-        public static void LogError(object message) => Write("Error", message);
-
-        public static void LogFormat(string format, params object[] args) => Write("Log", string.Format(format, args));
+        public static void LogFormat(string format, params object[] args)
+        {
+        }
 
         public static void LogException(Exception exception) => Engine.Report(exception);
 
         public static void DrawLine(Vector3 start, Vector3 end)
         {
-        }
-
-        static void Write(string kind, object message)
-        {
-            if (Enabled)
-            {
-                Console.Error.WriteLine("[" + kind + "] " + message);
-            }
         }
     }
 }

@@ -333,8 +333,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
 
-        public void CancelInvoke() => Engine.CancelInvoke(this);
-
         public static void print(object message) => Debug.Log(message);
     }
 }

@@ -72,33 +72,8 @@ namespace UnityEngine
             }
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            Transform t = (original as GameObject)?.transform ?? (original as Component)?.transform;
-            return t == null ? Clone(original, null, null) : Clone(original, null, (t.position, t.rotation));
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, null);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            Transform t = (original as GameObject)?.transform ?? (original as Component)?.transform;
-            return worldPositionStays ? Clone(original, parent, (t.position, t.rotation)) : Clone(original, parent, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            Clone(original, null, (position, rotation));
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            Clone(original, parent, (position, rotation));
-
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-
-        public static Object FindObjectOfType(Type type)
-        {
-            Object[] all = FindObjectsOfType(type);
-            return all.Length > 0 ? all[0] : null;
-        }
+            Clone(original, parent, position, rotation);
 
         public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
 
@@ -126,30 +101,15 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        // Cloning: the copy of a hierarchy, with references into the source mapped to the copy.
-        static T Clone<T>(T original, Transform parent, (Vector3, Quaternion)? place) where T : Object
+        // Cloning: the copy of a prefab's hierarchy, with references into the source mapped to the copy.
+        static T Clone<T>(T original, Transform parent, Vector3 position, Quaternion rotation) where T : Object
         {
             if (IsNull(original))
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
             var map = new Dictionary<Object, Object>();
-            if (original is ScriptableObject so)
-            {
-                var copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
-                map[so] = copy;
-                CopyFields(so, copy, map);
-                copy.name = so.name + "(Clone)";
-                copy.Init();
-                return (T)(Object)copy;
-            }
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null)
-            {
-                var copy = (Object)original.MemberwiseClone();
-                copy.m_Id = ++s_NextId;
-                return (T)copy;
-            }
             GameObject root = CopyTree(src, map);
             foreach (KeyValuePair<Object, Object> pair in map)
             {
@@ -160,11 +120,8 @@ namespace UnityEngine
             }
             root.name = src.name + "(Clone)";
             root.transform.SetParent(parent, false);
-            if (place.HasValue)
-            {
-                root.transform.position = place.Value.Item1;
-                root.transform.rotation = place.Value.Item2;
-            }
+            root.transform.position = position;
+            root.transform.rotation = rotation;
             root.SetActive(src.activeSelf);
             return (T)map[original];
         }

@@ -14,8 +14,6 @@ namespace UnityEngine
 
         public virtual Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
 
-        public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
-
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
 
         public Vector3 position
@@ -152,8 +150,6 @@ namespace UnityEngine
         public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
 
         public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
-
-        public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
 
         public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
 

@@ -17,8 +17,6 @@ namespace UnityEngine
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture;
 
-        public int RenderCount { get; private set; }
-
         public static Camera main
         {
             get
@@ -56,7 +54,6 @@ namespace UnityEngine
 
         public void Render()
         {
-            RenderCount++;
             if (targetTexture != null)
             {
                 targetTexture.Fill(backgroundColor);
@@ -70,22 +67,10 @@ namespace UnityEngine
             return new Vector3((p.x - c.x) / (h * aspect) + 0.5f, (p.y - c.y) / h + 0.5f, p.z - c.z);
         }
 
-        public Vector3 ViewportToWorldPoint(Vector3 v)
-        {
-            Vector3 c = transform.position;
-            float h = orthographicSize * 2f;
-            return new Vector3(c.x + (v.x - 0.5f) * h * aspect, c.y + (v.y - 0.5f) * h, c.z + v.z);
-        }
-
         public Vector3 WorldToScreenPoint(Vector3 p)
         {
             Vector3 v = WorldToViewportPoint(p);
             return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 s)
-        {
-            return ViewportToWorldPoint(new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z));
         }
 
         internal static bool Sees(Vector3 p, float margin)

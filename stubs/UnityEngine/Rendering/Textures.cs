@@ -69,7 +69,7 @@ namespace UnityEngine
         private static readonly uint[] s_Crc = new uint[256];
         private static readonly byte[] s_Signature = { 137, 80, 78, 71, 13, 10, 26, 10 };
 
-        public TextureFormat format { get; private set; }
+        private TextureFormat m_Format;
 
         static Texture2D()
         {
@@ -90,7 +90,7 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            format = textureFormat;
+            m_Format = textureFormat;
             Allocate(width, height);
         }
 
@@ -148,7 +148,7 @@ namespace UnityEngine
 
         private Color32 Store(Color32 c)
         {
-            if (format == TextureFormat.RGB24)
+            if (m_Format == TextureFormat.RGB24)
             {
                 c.a = 255;
             }
@@ -228,7 +228,7 @@ namespace UnityEngine
             byte[] bytes = raw.ToArray();
             int stride = w * bpp;
             var prev = new byte[stride];
-            format = TextureFormat.RGBA32;
+            m_Format = TextureFormat.RGBA32;
             Allocate(w, h);
             for (int row = 0; row < h; row++)
             {

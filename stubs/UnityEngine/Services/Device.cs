@@ -16,15 +16,11 @@ namespace UnityEngine
         public static int height => 1920;
     }
 
+    // A headless device has nothing to vibrate.
     public static class Handheld
     {
-        public static int VibrateCount { get; private set; }
-
-        static Handheld()
+        public static void Vibrate()
         {
-            Engine.Resetting += () => VibrateCount = 0;
         }
-
-        public static void Vibrate() => VibrateCount++;
     }
 }
