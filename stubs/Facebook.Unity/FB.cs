@@ -1,6 +1,7 @@
-// Stand-in for the Facebook SDK for Unity: init, app activation, app events and purchases recorded, app links from a setting.
+// Stand-in for the Facebook SDK for Unity: init, app activation, app events and purchases printed (events also recorded), the app link from a setting.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Facebook.Unity
 {
@@ -43,7 +44,7 @@ namespace Facebook.Unity
 
         public static void Init(InitDelegate onInitComplete = null)
         {
-            FacebookStandIn.InitCalls++;
+            Console.WriteLine("[Facebook] Init");
             SdkLoop.Later(() =>
             {
                 IsInitialized = true;
@@ -53,24 +54,25 @@ namespace Facebook.Unity
 
         public static void ActivateApp()
         {
-            FacebookStandIn.Record("fb_mobile_activate_app", null, null);
+            FacebookStandIn.Record("ActivateApp", "fb_mobile_activate_app", null, null);
         }
 
         public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
         {
-            FacebookStandIn.Record(logEvent, valueToSum, parameters);
+            FacebookStandIn.Record("LogAppEvent", logEvent, valueToSum, parameters);
         }
 
         public static void LogPurchase(float logPurchase, string currency = null, Dictionary<string, object> parameters = null)
         {
             var p = parameters == null ? new Dictionary<string, object>() : new Dictionary<string, object>(parameters);
             p["fb_currency"] = currency ?? "USD";
-            FacebookStandIn.Record("fb_mobile_purchase", logPurchase, p);
+            FacebookStandIn.Record("LogPurchase", "fb_mobile_purchase", logPurchase, p);
         }
 
         public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback)
         {
             string url = FacebookStandIn.AppLink;
+            Console.WriteLine("[Facebook] GetAppLink answers " + (url ?? "no link"));
             SdkLoop.Later(() => callback?.Invoke(AppLinkResult.For(url)));
         }
 
@@ -78,8 +80,8 @@ namespace Facebook.Unity
         {
             public static void FetchDeferredAppLinkData(FacebookDelegate<IAppLinkResult> callback)
             {
-                string url = FacebookStandIn.DeferredAppLink;
-                SdkLoop.Later(() => callback?.Invoke(AppLinkResult.For(url)));
+                Console.WriteLine("[Facebook] FetchDeferredAppLinkData answers no link");
+                SdkLoop.Later(() => callback?.Invoke(AppLinkResult.For(null)));
             }
         }
     }
@@ -89,36 +91,27 @@ namespace Facebook.Unity
         public class LoggedEvent
         {
             public string Name;
-            public float? ValueToSum;
             public Dictionary<string, object> Parameters;
-            public bool BeforeInit;
         }
 
         public static string AppLink;
-        public static string DeferredAppLink;
-        public static int InitCalls;
         public static readonly List<LoggedEvent> Events = new List<LoggedEvent>();
 
         static FacebookStandIn()
         {
             UnityEngine.Engine.Resetting += () =>
             {
-                AppLink = DeferredAppLink = null;
-                InitCalls = 0;
+                AppLink = null;
                 Events.Clear();
                 FB.IsInitialized = false;
             };
         }
 
-        internal static void Record(string name, float? value, Dictionary<string, object> parameters)
+        internal static void Record(string call, string name, float? value, Dictionary<string, object> parameters)
         {
-            Events.Add(new LoggedEvent
-            {
-                Name = name,
-                ValueToSum = value,
-                Parameters = parameters == null ? new Dictionary<string, object>() : new Dictionary<string, object>(parameters),
-                BeforeInit = !FB.IsInitialized
-            });
+            var p = parameters == null ? new Dictionary<string, object>() : new Dictionary<string, object>(parameters);
+            Console.WriteLine("[Facebook] " + call + " " + name + (value == null ? "" : " " + value) + string.Concat(p.Select(kv => " " + kv.Key + "=" + kv.Value)));
+            Events.Add(new LoggedEvent { Name = name, Parameters = p });
         }
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in for Firebase Analytics: records logged events with their parameters and the user properties.
+// Stand-in for Firebase Analytics: prints logged events with their parameters and the user properties; records the events.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Firebase.Analytics
 {
@@ -41,12 +42,13 @@ namespace Firebase.Analytics
             {
                 p[x.name] = x.value;
             }
+            System.Console.WriteLine("[Firebase] LogEvent " + name + string.Concat(p.Select(kv => " " + kv.Key + "=" + kv.Value)));
             FirebaseStandIn.Events.Add(new FirebaseStandIn.LoggedEvent { Name = name, Parameters = p });
         }
 
         public static void SetUserProperty(string name, string property)
         {
-            FirebaseStandIn.UserProperties[name] = property;
+            System.Console.WriteLine("[Firebase] SetUserProperty " + name + "=" + property);
         }
     }
 
@@ -59,15 +61,10 @@ namespace Firebase.Analytics
         }
 
         public static readonly List<LoggedEvent> Events = new List<LoggedEvent>();
-        public static readonly Dictionary<string, string> UserProperties = new Dictionary<string, string>();
 
         static FirebaseStandIn()
         {
-            UnityEngine.Engine.Resetting += () =>
-            {
-                Events.Clear();
-                UserProperties.Clear();
-            };
+            UnityEngine.Engine.Resetting += Events.Clear;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): the store API a store listener uses, answering through the engine loop.
+// Stand-in for Unity IAP (UnityEngine.Purchasing): the store API a store listener uses, printing each call and answering through the engine loop.
 using System;
 using System.Collections.Generic;
 
@@ -48,7 +48,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
         void ConfirmPendingPurchase(Product product);
     }
 
@@ -183,6 +182,7 @@ namespace UnityEngine.Purchasing
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var defs = new List<ProductDefinition>(builder.products);
+            Console.WriteLine("[Store] Initialize " + string.Join(" ", defs.ConvertAll(d => d.id + "=" + d.type)));
             SdkLoop.Later(() => StoreStandIn.Initialize(listener, defs), 2);
         }
     }
