@@ -59,6 +59,19 @@ namespace Tests
             Assert.True(NoAdsShown());
         }
 
+        // Offline the store never initialises: the tap buys nothing and throws nothing.
+        [Fact]
+        public void OfflineNoAdsTapChangesNothing()
+        {
+            Commands game = Menu(new Settings { Internet = false });
+            StoreStandIn.SetPaying(true);
+            game.Do("tap NoAds");
+            game.Do("wait 1");
+            Assert.Empty(StoreStandIn.Purchases);
+            Assert.False(NoAdsHandler.Instance.IsNoAdsPurchased());
+            Assert.True(NoAdsShown());
+        }
+
         [Fact]
         public void VerifiedPurchaseRemovesTheButtonAndInterstitials()
         {

@@ -94,9 +94,14 @@ namespace DalraVo.IAP
             return product != null && product.availableToPurchase;
         }
 
-        // IAPButton offers only a product available to purchase.
+        // IAPButton calls it whatever the store's state: until the store has initialised there is
+        // nothing to buy.
         public void InitiatePurchase(string productId)
         {
+            if (m_StoreController == null)
+            {
+                return;
+            }
             m_IsNoAdsRestore = false;
             m_StoreController.InitiatePurchase(GetProduct(productId));
         }
