@@ -147,7 +147,9 @@ public class AIShip : Ship
             GetHit(missile.Damage);
 
             //spawn missile explosion particle
-            MissileExplosionPool.Instance.GetItem().Initialize(transform, hitPoint);
+            MissileExplosion explosion = MissileExplosionPool.Instance.GetItem();
+            if(explosion != null)
+                explosion.Initialize(transform, hitPoint);
             missile.Kill(false);
 
             //give a score to missile owner and check for kill and give reward

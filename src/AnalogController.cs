@@ -147,14 +147,15 @@ public class AnalogController : MonoBehaviour, IBeginDragHandler, IDragHandler, 
 
     public void OnBeginDrag(PointerEventData eventData)
     {
-        // pointerId is used as an index into Input.touches, so only touch-driven pointers within
-        // range can start a drag.
-        if (eventData.pointerId < Input.touchCount && Input.touchCount > 0)
+        // A touch pointer's id is its finger id, so only a pointer whose finger is down can start a
+        // drag; its touch is looked up by that id.
+        int touchIndex = System.Array.FindIndex(Input.touches, touch => touch.fingerId == eventData.pointerId);
+        if (touchIndex > -1)
         {
             // While active, a second finger cannot take over the stick.
             if (analogData.isActive)
             {
-                if (Input.GetTouch(eventData.pointerId).fingerId != fingerId)
+                if (Input.GetTouch(touchIndex).fingerId != fingerId)
                 {
                     eventData.pointerDrag = null;
                     return;
@@ -164,8 +165,8 @@ public class AnalogController : MonoBehaviour, IBeginDragHandler, IDragHandler, 
             eventData.pointerDrag = this.gameObject;
             prevStatus =  analogData.isActive;
             analogData.isActive = true;
-            fingerId = Input.GetTouch(eventData.pointerId).fingerId;
-            currPointerId = eventData.pointerId;
+            fingerId = Input.GetTouch(touchIndex).fingerId;
+            currPointerId = touchIndex;
 
             // Overlay canvases give screen positions directly; others need the camera. Both are
             // scaled to reference resolution units to match drag positions.

@@ -28,8 +28,8 @@ public class CameraShake : MonoBehaviour
     }
 
     /// <summary>
-    /// Amounts of zero or below are ignored. Each call starts its own coroutine, and they share the
-    /// shake timer.
+    /// Amounts of zero or below are ignored. A call during a shake takes over its coroutine, so one
+    /// coroutine at a time runs the shake timer.
     /// </summary>
     public void Shake(float amount)
     {
@@ -37,6 +37,7 @@ public class CameraShake : MonoBehaviour
         if (amount > 0)
         {
             shakeAmount = amount;
+            StopAllCoroutines();
             StartCoroutine(Shake());
         }
     }

@@ -17,7 +17,8 @@ public class DynamicAnalogController : AnalogController
         parentRect = (RectTransform) transform.parent;
     }
 
-    protected override void FixedUpdate()
+    // Touch phases last one rendered frame, so they are read every frame, not in the fixed step.
+    private void Update()
     {
         for (int i = 0; i < Input.touchCount; i++)
         {
@@ -45,8 +46,5 @@ public class DynamicAnalogController : AnalogController
                     break;
             }
         }
-
-        // Base runs after repositioning so it reads the moved stick.
-        base.FixedUpdate();
     }
 }

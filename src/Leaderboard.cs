@@ -77,12 +77,15 @@ public class Leaderboard : MonoBehaviour
 			m_ShipInfos[i].Reset();
 		}
 
-		// Sorts by score, highest first, with empty slots pushed after every live ship.
+		// Sorts by score, highest first, with empty slots pushed after every live ship; equal
+		// scores keep ship order.
 		m_ShipInfos.Sort((ShipInfo x, ShipInfo y) =>
 		{
-			if (y.value >= x.value && y.index > -1)
-				return 1;
-			return -1;
+			if ((x.index > -1) != (y.index > -1))
+				return x.index > -1 ? -1 : 1;
+			if (y.value != x.value)
+				return y.value.CompareTo(x.value);
+			return x.index.CompareTo(y.index);
 		});
 
 		bool playerIsVisible = false;

@@ -287,7 +287,8 @@ public class Missile : MonoBehaviour
 			{
 				// GetItem can return null when the explosion pool is empty.
 				MissileExplosion explosion = MissileExplosionPool.Instance.GetItem();
-				explosion.Initialize(transform.localPosition);
+				if (explosion != null)
+					explosion.Initialize(transform.localPosition);
 				Kill();
 			}
 		}

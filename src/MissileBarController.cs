@@ -49,9 +49,8 @@ public class MissileBarController : MonoBehaviour
 		m_MaxCount = count;
 		for (var i = 0; i < m_MaxCount; i++)
 		{
-			// Marks icons up to and including the current count green, one more than
-			// SetCurrMissileCount marks.
-			if (m_CurrCount < i)
+			// Marks as many icons green as the current count, as SetCurrMissileCount does.
+			if (m_CurrCount <= i)
 				m_MissileList[i].color = Color.white;
 			else
 				m_MissileList[i].color = Color.green;
@@ -64,7 +63,7 @@ public class MissileBarController : MonoBehaviour
 
 		if (spacing < 0)
 			ChangeLayoutSpacing(spacing / m_MaxCount);
-		else if (m_MissilesHolder.spacing != 0f)
+		else
 			ChangeLayoutSpacing(0);
 
 		SetRatioText();

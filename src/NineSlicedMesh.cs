@@ -218,16 +218,15 @@ public class NineSlicedMesh : MonoBehaviour
     }
 
     /// <summary>
-    /// Corner order is mirrored from Generate, so this swaps which table slots the outer corners
-    /// land in.
+    /// Takes the half-size directly, as SetInnerSize does, with the corners in Generate's order.
     /// </summary>
     public void SetOuterSize(int outerSize) {
         this.outers = new Vector3[]
         {
-            new Vector3(outerSize, outerSize, 0),
-            new Vector3(-outerSize, outerSize, 0),
+            new Vector3(-outerSize, -outerSize, 0),
             new Vector3(outerSize, -outerSize, 0),
-            new Vector3(-outerSize, -outerSize, 0)
+            new Vector3(-outerSize, outerSize, 0),
+            new Vector3(outerSize, outerSize, 0)
         };
 
         SetTablePoints(outers, inners);

@@ -405,8 +405,8 @@ public class Perception : MonoBehaviour
 
     /// <summary>
     /// Out of range returns 100 as a large stand in time. Example: health 30, damage 10, 2
-    /// missiles, cooldown 0.5, reload 2 gives 2·0.5+(3−2)·2 = 3 s. If hitcount is below
-    /// MissileCount the reload term goes negative.
+    /// missiles, cooldown 0.5, reload 2 gives 2·0.5+(3−2)·2 = 3 s. Hits are whole, and with no more
+    /// hits than missiles only the cooldowns count.
     /// </summary>
     private float GetTimeForKill(Ship attacker, Ship target, float distance)
     {
@@ -414,8 +414,8 @@ public class Perception : MonoBehaviour
 
         if (distance < attacker.AttackRange)
         {
-            float hitcount = target.Health / attacker.AttackDamage;
-            time = attacker.MissileCount * attacker.AttackCoolDown + (hitcount - attacker.MissileCount) * GameManager.Instance.Values.ShipReloadCoolDown;
+            float hitcount = Mathf.CeilToInt(target.Health / attacker.AttackDamage);
+            time = Mathf.Min(hitcount, attacker.MissileCount) * attacker.AttackCoolDown + Mathf.Max(hitcount - attacker.MissileCount, 0) * GameManager.Instance.Values.ShipReloadCoolDown;
         }
 
         return time;
@@ -428,8 +428,8 @@ public class Perception : MonoBehaviour
 
         if (distanceToTarget < attacker.AttackRange)
         {
-            float hitcount = target.Health / attacker.AttackDamage;
-            time = attacker.MissileCount * attacker.AttackCoolDown + (hitcount - attacker.MissileCount) * GameManager.Instance.Values.ShipReloadCoolDown;
+            float hitcount = Mathf.CeilToInt(target.Health / attacker.AttackDamage);
+            time = Mathf.Min(hitcount, attacker.MissileCount) * attacker.AttackCoolDown + Mathf.Max(hitcount - attacker.MissileCount, 0) * GameManager.Instance.Values.ShipReloadCoolDown;
         }
 
         return time;

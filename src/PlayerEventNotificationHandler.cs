@@ -92,6 +92,7 @@ public class PlayerEventNotificationHandler : MonoBehaviour
 
         m_MessageQueue.Clear();
         m_Count = 0;
+        GlowRenderer.DOKill();
         GlowRenderer.color = m_ColorWithoutAlpha;
     }
 
@@ -137,11 +138,13 @@ public class PlayerEventNotificationHandler : MonoBehaviour
             if (Time.time - m_LastShowTime > 0.2f)
             {
                 // Wraps the label index, so with 3 labels the fourth message reuses label 0 even
-                // if it is still fading.
+                // if it is still fading; that fade is killed first.
                 m_Count %= m_MessageTexts.Count;
                 var messageText = m_MessageTexts[m_Count];
                 var messageInfo = m_MessageQueue.Dequeue();
 
+                messageText.DOKill();
+                messageText.transform.DOKill();
                 messageText.renderer.enabled = true;
                 messageText.text = string.Format(messageInfo.message, messageInfo.count);
                 messageText.alignment = messageInfo.textAlignment;

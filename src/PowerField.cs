@@ -73,7 +73,9 @@ public class PowerField : MonoBehaviour
             var missile = other.GetComponent<Missile>();
             // Explosion sits on the line between centres, split by the radii: radii 2 and 1 put it
             // two thirds of the way to the missile.
-            MissileExplosionPool.Instance.GetItem().Initialize(Rigidbody2D.position + (missile.Position - Rigidbody2D.position) * (m_Collider2D.radius / (m_Collider2D.radius + missile.Collider2D.radius)));
+            MissileExplosion explosion = MissileExplosionPool.Instance.GetItem();
+            if (explosion != null)
+                explosion.Initialize(Rigidbody2D.position + (missile.Position - Rigidbody2D.position) * (m_Collider2D.radius / (m_Collider2D.radius + missile.Collider2D.radius)));
             missile.Kill(false);
         }
         else if (!m_Trigerred && other.CompareTag("Ship"))

@@ -642,7 +642,9 @@ public class Ship : MonoBehaviour
         if (IsAlive)
         {
             GetHit(missile.Damage);
-            MissileExplosionPool.Instance.GetItem().Initialize(this.transform, hitPoint);
+            MissileExplosion explosion = MissileExplosionPool.Instance.GetItem();
+            if (explosion != null)
+                explosion.Initialize(this.transform, hitPoint);
             missile.Kill(false);
 
             if (missile.HasOwner)

@@ -50,8 +50,7 @@ public class ShipDetector : MonoBehaviour
         // The owner's own collider is also on the Ship layer, so it is counted here and skipped by
         // the Index check below.
         int targetCount = Physics2D.OverlapCircleNonAlloc(transform.position, Owner.AttackRange, colliders, 1 << GameLayers.Ship.Value);
-        // A count of 1 is just the owner, so the candidate state is left untouched and a
-        // still-alive earlier candidate can keep building time.
+        // A count of 1 is just the owner, so there is no candidate and its state is cleared below.
         if(targetCount > 1)
         {
             // Starting at AttackRange means a ship must be strictly closer than the range to
@@ -102,6 +101,11 @@ public class ShipDetector : MonoBehaviour
                 m_PossibleTargetDetectTime = 0;
             }
         }
+        else
+        {
+            m_PossibleTarget = null;
+            m_PossibleTargetDetectTime = 0;
+        }
 
         //switch current target if possible target is valid and has been detected long enough
         if(m_PossibleTarget != null && m_PossibleTarget.IsAlive && m_PossibleTargetDetectTime >= GameManager.Instance.Values.ShipStartTargetingTime)
@@ -115,6 +119,11 @@ public class ShipDetector : MonoBehaviour
                 if(m_TargetShip != null && Owner.Index == GameManager.Instance.Player.Index)
                 {
                     m_TargetShip.TargetSprite.enabled = false;
+                }
+
+                if(m_TargetShip != null)
+                {
+                    m_TargetShip.TargetBy = null;
                 }
 
                 m_TargetShip = m_PossibleTarget;

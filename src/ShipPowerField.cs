@@ -21,10 +21,11 @@ public class ShipPowerField : PowerField
     }
 
     /// <summary>
-    /// The spin tween is not killed, so it keeps running on the pooled object.
+    /// Completes the endless spin tween so it stops before reuse, as the base field does.
     /// </summary>
     public override void OnAnimationEnd()
     {
+        m_Visual.DOKill(true);
         ShipPowerFieldPool.Instance.ReturnItem(this);
     }
 

@@ -51,10 +51,10 @@ public class Steering : MonoBehaviour
 		}
 		else
 		{
-			// Turns by a random angle within plus or minus AngleChange / 2. The length is
-			// multiplied by the radius again on every call, so it grows unless the radius is 1.
+			// Turns by a random angle within plus or minus AngleChange / 2; the length stays the
+			// radius.
 			displacement = displacement.Rotate(Random.Range(0f, 1f) * AngleChange - AngleChange * 0.5f);
-			displacement = displacement * AICircleRadius;
+			displacement = displacement.normalized * AICircleRadius;
 		}
 
 		Vector2 wander = direction;
@@ -72,11 +72,11 @@ public class Steering : MonoBehaviour
 	{
 		// project forward in time as function of distance divided by speed/time
 		// two entities with opposite vectors will cancel out this time step
-		float scaledDistance = Vector2.Distance(targetPosition, position) / speed * Time.deltaTime;
+		float scaledDistance = Vector2.Distance(targetPosition, position) / speed;
 		// direction times speed with scaledDistance predicts the position of our pursuit target
-		Vector2 predictedTarget = targetPosition + (targetDirection * targetSpeed * Time.deltaTime * scaledDistance);
-		// The predicted target is seeked, not the current one. The prediction scales with
-		// deltaTime squared, so it stays very close to the target's real position.
+		Vector2 predictedTarget = targetPosition + (targetDirection * targetSpeed * scaledDistance);
+		// The predicted target is seeked, not the current one: where the target will be after
+		// the time this agent needs to cover the distance.
 		return Seek(direction, predictedTarget, position, speed);
 	}
 	//--------------------------------------------------
@@ -100,6 +100,9 @@ public class Steering : MonoBehaviour
 		if (obstacle != null)
 		{
 			var closestPoint = (Vector2)obstacle.bounds.ClosestPoint(position);
+			// Inside the bounds the closest point is the position itself, so the centre is fled.
+			if (closestPoint == position)
+				closestPoint = obstacle.bounds.center;
 			A = Flee(direction, closestPoint, position, speed);
 			// Inverse is better
 			A /= (closestPoint - position).sqrMagnitude;
@@ -144,8 +147,8 @@ public class Steering : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns 0 inside the rect. Beside an edge it returns the straight distance, but past a
-	/// corner it returns the squared distance to that corner.
+	/// Returns 0 inside the rect. Beside an edge it returns the straight distance to it, and past a
+	/// corner the distance to that corner.
 	/// </summary>
 	public static float DistancePointToRectangle(Vector2 point, Rect rect)
 	{
@@ -153,11 +156,11 @@ public class Steering : MonoBehaviour
 		{
 			if (point.y < rect.yMin)
 			{ // point is out of the rectangle.
-				return (point - new Vector2(rect.xMin, rect.yMin)).sqrMagnitude;
+				return (point - new Vector2(rect.xMin, rect.yMin)).magnitude;
 			}
 			else if (point.y > rect.yMax)
 			{ // point is out of the rectangle.
-				return (point - new Vector2(rect.xMin, rect.yMax)).sqrMagnitude;
+				return (point - new Vector2(rect.xMin, rect.yMax)).magnitude;
 			}
 			else
 			{
@@ -168,11 +171,11 @@ public class Steering : MonoBehaviour
 		{
 			if (point.y < rect.yMin)
 			{ // point is out of the rectangle.
-				return (point - new Vector2(rect.xMax, rect.yMin)).sqrMagnitude;
+				return (point - new Vector2(rect.xMax, rect.yMin)).magnitude;
 			}
 			else if (point.y > rect.yMax)
 			{ // point is out of the rectangle.
-				return (point - new Vector2(rect.xMax, rect.yMax)).sqrMagnitude;
+				return (point - new Vector2(rect.xMax, rect.yMax)).magnitude;
 			}
 			else
 			{

@@ -59,6 +59,7 @@ public static class Utilities
 		int angle_half_angleRange = (int)(angle - (angleRange / 2.0f));
 		int angle_angleRange = (int)(angle + (angleRange / 2.0f));
 		if (angle_half_angleRange < 0) angle_half_angleRange += 360;
+		if (angle_angleRange >= 360) angle_angleRange -= 360;
 
 		if (angleRange < 180)
 		{

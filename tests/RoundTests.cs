@@ -203,6 +203,7 @@ namespace Tests
             Assert.Contains("Stats/Score: " + Player.Score, hud);
             Assert.Contains("Stats/Kills: 1", hud);
             Assert.Contains("Stats/MissileBar/Ratio: 3/5", hud);
+            Assert.Equal(3, Commands.Find<HorizontalLayoutGroup>("Missiles").Single().GetComponentsInChildren<Image>().Count(i => i.color == Color.green));
             Assert.Contains("Player/UIVisuals/KillCount: x1", hud);
             Assert.Contains("Leaderboard/PlayerRow/Score: " + Player.Score, hud);
             Assert.Contains("KillNotifier/Message/Text: You destroyed <color=red>\"" + ai.Name + "\"</color>", hud);
@@ -332,9 +333,11 @@ namespace Tests
         public void TargetedAimlessDodgedAndKillingHitsScoreTheirOwnPoints()
         {
             Commands game = Round();
-            // An AI's targeted, then aimless missile, each launched 4 units behind the player along the AI's heading.
+            // An AI's targeted, then aimless missile, each launched 4 units behind the player along the AI's heading,
+            // where the player's cone may see the AI: the player seeks no target meanwhile.
             AIShip ai = Ahead(4);
             int start = ai.Score;
+            Player.ShipDetector.StopSeeking();
             foreach (Ship target in new[] { Player, null })
             {
                 ai.Position = Player.Position - ai.MoveDirection.normalized * 4;
@@ -345,6 +348,7 @@ namespace Tests
             Assert.Equal(start + Values.PointByTargetedHit + Values.PointByAimlessHit, ai.Score);
 
             // The player's aimless shot (fired before the cone locks), then a targeted one.
+            Player.ShipDetector.StartSeeking();
             Ahead(4);
             game.Do("fire");
             game.Do("wait 0.5");
@@ -432,6 +436,136 @@ namespace Tests
             game.Do("wait 0.6");
             game.Do("tap Stealth");
             Assert.True(Player.StealthAbility.InUse);
+        }
+
+        [Fact]
+        public void StickFollowsItsOwnFingerAndTheDynamicStickSeesTouchesOfFramesWithoutAFixedStep()
+        {
+            Commands game = Game.Start();
+            game.PlayFirstRound();
+            // Finger 1 drags the stick while finger 0, listed after it, holds elsewhere.
+            AnalogController stick = UnityEngine.Object.FindObjectsOfType<AnalogController>().Single(s => s.GetType() == typeof(AnalogController));
+            var at = new Vector2(Screen.width * 0.25f, Screen.height * 0.2f);
+            Input.SetTouches(new Touch { fingerId = 1, position = at }, new Touch { fingerId = 0, position = at * 3 });
+            stick.OnBeginDrag(new UnityEngine.EventSystems.PointerEventData(null) { pointerId = 1, position = at });
+            Assert.Equal(1, stick.FingerId);
+
+            // At 25 fixed steps a second, the first 50 fps frame runs none.
+            UIScreenController.Instance.GameScreen.DynamicAnalogObject.SetActive(true);
+            var parent = (RectTransform)UnityEngine.Object.FindObjectsOfType<DynamicAnalogController>().Single().transform.parent;
+            Time.fixedDeltaTime = 0.04f;
+            foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended })
+            {
+                Input.SetTouches(new Touch { fingerId = 0, position = at, phase = phase });
+                game.Do("wait 0.02");
+                Assert.Equal(phase != TouchPhase.Ended, parent.anchoredPosition != new Vector2(10000, 10000));
+            }
+        }
+
+        [Fact]
+        public void LeaderboardRanksTwentyShipsHighestScoreFirst()
+        {
+            Commands game = Game.Start();
+            game.Do("tap AI");
+            game.Do("type AICount 20");
+            game.Do("tap Save");
+            game.Do("tap ExistingPanel/Save");
+            game.PlayFirstRound();
+            game.Do("wait 0.5");
+            Ship[] ranked = GameManager.Instance.Ships.Where(s => s.IsAlive).OrderBy(s => s.Rank).ToArray();
+            Assert.Equal(Enumerable.Range(0, 21), ranked.Select(s => s.Rank));
+            Assert.All(ranked.Skip(1), (s, i) => Assert.True(s.Score <= ranked[i].Score));
+        }
+
+        [Fact]
+        public void PlayerLocksAShipJustPastZeroDegreesAndDropsItOnceOutOfRange()
+        {
+            Commands game = Game.Start();
+            game.PlayFirstRound();
+            game.Do("stick 1 -0.17 2");
+            Calm();
+            AIShip ai = Ahead(6);
+            ai.Position = Player.Position + Utilities.DegtoVector2(10) * 6;
+            game.Do("wait 0.4");
+            Assert.Same(ai, Player.ShipDetector.TargetShip);
+            ai.Position = Player.Position + new Vector2(0, 30);
+            game.Do("wait " + (Values.ShipKeepAsTargetTime + 0.2f));
+            Assert.Null(Player.ShipDetector.TargetShip);
+            Assert.False(ai.TargetSprite.enabled);
+        }
+
+        [Fact]
+        public void MissilesCollidingWithNoExplosionLeftStillDie()
+        {
+            Commands game = Round();
+            while (MissileExplosionPool.Instance.GetItem() != null)
+            {
+            }
+            AIShip[] ais = AIPool.Instance.AIOnField.Take(2).ToArray();
+            Missile[] missiles = ais.Select(ai => MissilePool.Instance.GetItem()).ToArray();
+            missiles[0].Initialize(ais[0], null, Color.red, 25);
+            missiles[1].Initialize(ais[1], null, Color.red, 25);
+            game.Do("wait 0.2");
+            missiles[1].Rigidbody2D.position = missiles[0].Position;
+            game.Do("wait 0.1");
+            Assert.All(missiles, m => Assert.False(m.IsAlive));
+        }
+
+        [Fact]
+        public void ANotificationOnAReusedLabelStaysUntilItsOwnFadeEnds()
+        {
+            Commands game = Round();
+            game.Do("wait 1");
+            for (int hit = 1; hit <= 4; hit++)
+            {
+                Player.GetHit(1);
+            }
+            game.Do("wait 0.7");
+            Assert.Contains(": 96 Damage", Commands.Show());
+            game.Do("wait 0.3");
+            Assert.Contains(": 96 Damage", Commands.Show());
+        }
+
+        [Fact]
+        public void DangerZoneFrameResizedToItsOwnSizeKeepsItsShape()
+        {
+            Commands game = Round();
+            DangerZoneController zone = UnityEngine.Object.FindObjectsOfType<DangerZoneController>().Single();
+            Mesh mesh = zone.DangerZoneMesh.GetComponent<MeshFilter>().mesh;
+            Vector3[] generated = (Vector3[])mesh.vertices.Clone();
+            zone.DangerZoneMesh.SetOuterSize(zone.DangerZoneOuterSize / 2);
+            Assert.Equal(generated, mesh.vertices);
+        }
+
+        [Fact]
+        public void WanderKeepsItsCircleAndAnObstacleAroundTheShipPushesAFiniteForce()
+        {
+            Game.Start();
+            Vector2 displacement = Vector2.zero, wander = Vector2.zero;
+            for (int frame = 0; frame < 30; frame++)
+            {
+                wander = Steering.Wander(new Vector2(1, 0), 1, 2, 40, ref displacement);
+            }
+            Assert.True(wander.magnitude <= 3.001f);
+
+            CircleCollider2D rock = Build.Add<CircleCollider2D>(Build.Node("Rock"), "radius", 1f);
+            Vector2 push = Steering.AvoidCollision(rock, new Vector2(1, 0), new Vector2(0.3f, 0.2f), 7, 3);
+            Assert.True(float.IsFinite(push.x) && float.IsFinite(push.y));
+        }
+
+        [Fact]
+        public void AShipPowerFieldStopsItsSpinWhenItGoesBackToItsPool()
+        {
+            Commands game = Round();
+            GameObject prefab = Build.Node("ShipPowerField", null, false);
+            Transform visual = Build.Node("Visual", prefab.transform).transform;
+            var field = Build.Add<ShipPowerField>(prefab, "m_Rigidbody2D", Build.Add<Rigidbody2D>(prefab), "m_Visual", visual);
+            Build.Add<ShipPowerFieldPool>(Build.Node("ShipPowerFieldPool"), "itemPrefab", field).Initialize();
+            field = ShipPowerFieldPool.Instance.GetItem();
+            field.Initialize(Vector2.zero);
+            game.Do("wait " + (2 * Values.PowerFieldGrowTime + Values.PowerFieldDuration + 0.2f));
+            Assert.False(field.gameObject.activeSelf);
+            Assert.False(DG.Tweening.DOTween.IsTweening(field.transform.Find("Visual")));
         }
 
         [Fact]
