@@ -245,9 +245,14 @@ public class AdManager : MonoBehaviour
 
     private void Restart()
     {
-        // Stops every coroutine on this object, including a pending CloseRewardedAdWithDelay, so a
-        // rewarded result can be lost if the session count changes while a video closes.
+        // Stops every coroutine on this object; a pending CloseRewardedAdWithDelay is started again,
+        // so a video closing while the session count changes still delivers its result.
         StopAllCoroutines();
+        if (rewardedDelay)
+        {
+            rewardedDelay = false;
+            StartCoroutine(CloseRewardedAdWithDelay());
+        }
         RestartInterstitial();
         RestartRewarded();
     }
@@ -343,12 +348,12 @@ public class AdManager : MonoBehaviour
 
     public void ShowRewardedAd(RewardedAdFrom from)
     {
+        rewardedAdFrom = from;
         if (IsRewardedAdLoaded())
         {
-            rewardedAdFrom = from;
-            // Assumes success until the SDK reports a failure, so a close without any result event
-            // still counts as finished after the delay.
-            rewardedVideoResult = RewardedVideoResult.CLOSE_FINISHED;
+            // Counts as aborted until the SDK reports the reward, so a close without any result
+            // event is not rewarded after the delay.
+            rewardedVideoResult = RewardedVideoResult.CLOSE_ABORTED;
             isRewardedVideoClosed = false;
             isThereRewardedResult = false;
             IronSource.Agent.showRewardedVideo();
@@ -439,6 +444,8 @@ public class AdManager : MonoBehaviour
         isThereRewardedResult = true;
         rewardedVideoResult = RewardedVideoResult.ERROR;
         SendAnalyticEvent(String.Format("{0}_{1}_{2}", AdAnalyticEvents.AD_REW_SHOW, rewardedVideoResult,error.getErrorCode()));
+        // No close follows a failed show, so the result is raised here.
+        HandleRewardedAdResultCallback(AdStatus.ERROR, RewardedVideoResult.ERROR);
     }
 
     //Invoked when the Rewarded Video ad view has opened.
@@ -468,9 +475,6 @@ public class AdManager : MonoBehaviour
     // @param available - availability changed to true/false
     void RewardedVideoAvailabilityChangedEvent(bool available)
     {
-        // Resets the pending result on every availability change, so a change during the close
-        // delay turns an error into a finished result.
-        rewardedVideoResult = RewardedVideoResult.CLOSE_FINISHED;
         if (available)
         {
             HandleRewardedRequestResult(AdRequestResult.FILLED);

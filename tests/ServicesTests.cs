@@ -106,6 +106,16 @@ namespace Tests
             Assert.Equal(shown, NoAdsShown());
         }
 
+        // A rewarded video asked for with none loaded still answers: the big button then starts a plain round.
+        [Fact]
+        public void ARewardedVideoThatCannotShowStillAnswersItsCaller()
+        {
+            Commands game = Menu(new Settings { AdFill = false });
+            AdManager.Instance.ShowRewardedAd(AdManager.RewardedAdFrom.BigButton);
+            game.Do("wait 0.5");
+            Assert.Equal(UIScreenType.Game, UIScreenController.Instance.CurrentScreenType);
+        }
+
         [Fact]
         public void FilledCrossPromotionReportsTheClickAndOpensTheStorePage()
         {
