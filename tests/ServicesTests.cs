@@ -130,6 +130,22 @@ namespace Tests
             Assert.Equal(CrossPromotionServer.StoreUrl, Application.OpenedUrls.Single());
         }
 
+        // A new session's ad request cuts a click report short; the next click is reported and opens the page.
+        [Fact]
+        public void AClickCutShortByANewSessionLeavesTheNextClickWorking()
+        {
+            Commands game = Menu();
+            CrossPromotionServer server = settings.CrossPromotionServer;
+            game.Do("tap CrossPromo");
+            game.Do("pause 61");
+            game.Do("wait 1");
+            game.Do("tap CrossPromo");
+            game.Do("wait 1");
+            Assert.Equal(2, server.Requests.Count);
+            Assert.Equal("req-2", (string)server.Clicks.Single()["data"]["req_id"]);
+            Assert.Equal(CrossPromotionServer.StoreUrl, Application.OpenedUrls.Single());
+        }
+
         [Fact]
         public void NoFillLeavesNoAdToClick()
         {

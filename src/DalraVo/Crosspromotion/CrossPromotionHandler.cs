@@ -72,9 +72,10 @@ namespace DalraVo.Crosspromotion
             }
             else
             {
-                // Destroy is deferred, so the rest of this Awake still runs on the duplicate. It
-                // re-runs Initialize and overwrites the shared static state.
+                // Destroy is deferred, so the duplicate returns here rather than re-running
+                // Initialize over the shared static state.
                 Destroy(gameObject);
+                return;
             }
 
             // A null advertising id makes DataFromServer wait. It stays null until the platform
@@ -88,10 +89,14 @@ namespace DalraVo.Crosspromotion
             Initialize();
 
             System.Action<string, bool, string> callBack = HandleAdvertisingIdentifierCallback;
-            Application.RequestAdvertisingIdentifierAsync(delegate (string advertisingID, bool trackingEnabled, string errorMsg)
+            // A platform without advertising ids never calls back, so the id is set empty at once.
+            if (!Application.RequestAdvertisingIdentifierAsync(delegate (string advertisingID, bool trackingEnabled, string errorMsg)
             {
                 callBack(advertisingID, trackingEnabled, errorMsg);
-            });
+            }))
+            {
+                callBack(null, false, string.Empty);
+            }
         }
 
         private void OnEnable()
@@ -149,13 +154,14 @@ namespace DalraVo.Crosspromotion
 
         #region REQUEST AD
         /// <summary>
-        /// Stops every coroutine on this component, including a click still in flight. In that case
-        /// clickSending stays true and later clicks are ignored.
+        /// Stops every coroutine on this component, including a click still in flight, so
+        /// clickSending is cleared by hand for later clicks.
         /// </summary>
         private void RequestAd()
         {
             result = null;
             StopAllCoroutines();
+            clickSending = false;
             StartCoroutine(DataFromServer(requestTimeout));
         }
 
