@@ -7,6 +7,7 @@ using GameAnalyticsSDK;
 using Host;
 using Servers;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -104,6 +105,20 @@ namespace Tests
             Assert.Equal(confirmed, StoreStandIn.Purchases.Single().Confirmed);
             Assert.False(NoAdsHandler.Instance.IsNoAdsPurchased());
             Assert.Equal(shown, NoAdsShown());
+        }
+
+        // A 200 answer whose state is not 0 verifies nothing: the purchase waits as pending.
+        [Fact]
+        public void AnOkAnswerWithANonzeroStateLeavesThePurchasePending()
+        {
+            Commands game = Menu();
+            WebServers.Register(ReceiptValidationServer.Host, request => new WebResponseData(200, "{\"code\":\"OK\",\"status\":200,\"message\":\"\",\"state\":1}"));
+            StoreStandIn.SetPaying(true);
+            game.Do("tap NoAds");
+            game.Do("wait 1");
+            Assert.False(StoreStandIn.Purchases.Single().Confirmed);
+            Assert.False(NoAdsHandler.Instance.IsNoAdsPurchased());
+            Assert.False(NoAdsShown());
         }
 
         // A rewarded video asked for with none loaded still answers: the big button then starts a plain round.

@@ -9,8 +9,7 @@ using DalraVo.Security;
 namespace DalraVo.IAP
 {
     /// <summary>
-    /// Only one instance is kept: a duplicate is removed with DestroyImmediate, yet Initialize
-    /// still runs on it afterwards.
+    /// Only one instance is kept: a duplicate is removed with DestroyImmediate before Initialize.
     /// </summary>
     public class IAPServerValidator : MonoBehaviour
     {
@@ -47,6 +46,7 @@ namespace DalraVo.IAP
             else
             {
                 DestroyImmediate(gameObject);
+                return;
             }
             Initialize();
         }
@@ -66,10 +66,14 @@ namespace DalraVo.IAP
                                                            SystemInfo.deviceModel, string.Empty, Application.version, validatorSettings.buildNumber,
                                                            Application.unityVersion, GetUTCTimeAsMilliseconds());
             Action<string, bool, string> callBack = HandleAdvertisingIdentifierCallback;
-            Application.RequestAdvertisingIdentifierAsync(delegate (string advertisingID, bool trackingEnabled, string errorMsg)
+            // A platform without advertising ids never calls back, so the id is set empty at once.
+            if (!Application.RequestAdvertisingIdentifierAsync(delegate (string advertisingID, bool trackingEnabled, string errorMsg)
             {
                 callBack(advertisingID, trackingEnabled, errorMsg);
-            });
+            }))
+            {
+                callBack(null, false, string.Empty);
+            }
         }
 
         /// <summary>
@@ -104,7 +108,7 @@ namespace DalraVo.IAP
             validateRequest.timeout = requestTimeout;
 
             yield return validateRequest.Send();
-            // A 200 reply with any state other than 0 invokes no callback at all.
+            // A 200 reply with any state other than 0 resolves to PENDING.
             if (validateRequest.responseCode == ValidationResponseCode.SUCCESS)
             {
                 try
@@ -112,6 +116,8 @@ namespace DalraVo.IAP
                     var response = JsonUtility.FromJson<ValidateResponseData>(validateRequest.downloadHandler.text);
                     if (response.state == 0)
                         resultCallback.Invoke(IAPServerValidationResult.VERIFIED, product);
+                    else
+                        resultCallback.Invoke(IAPServerValidationResult.PENDING, product);
                 }
                 catch(Exception)
                 {
