@@ -1,6 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using DalraVo.Crosspromotion;
 using DalraVo.IAP;
+using DalraVo.Security;
 using Facebook.Unity;
 using Firebase.Analytics;
 using GameAnalyticsSDK;
@@ -18,11 +21,12 @@ namespace Tests
         Settings settings;
 
         // A returning player (some play time saved) on a fresh data folder: scene 1 opens on the Menu.
-        Commands Menu(Settings with = null)
+        Commands Menu(Settings with = null, RuntimePlatform platform = RuntimePlatform.Android)
         {
             settings = with ?? new Settings();
             settings.DataFolder = Game.NewDataFolder();
             Program.Start(settings);
+            Application.platform = platform;
             PlayerPrefs.SetFloat("TotalPlayTime", 10);
             return PlayScene();
         }
@@ -119,6 +123,30 @@ namespace Tests
             Assert.False(StoreStandIn.Purchases.Single().Confirmed);
             Assert.False(NoAdsHandler.Instance.IsNoAdsPurchased());
             Assert.False(NoAdsShown());
+        }
+
+        // On an Apple device the Menu keeps Restore, which has the store deliver the bought No Ads again for
+        // validation; both servers hear the device's own platform.
+        [Fact]
+        public void OnAnIPhoneRestoreValidatesAgainAndTheServersHearThePlatform()
+        {
+            Commands game = Menu(platform: RuntimePlatform.IPhonePlayer);
+            var platforms = new List<string>();
+            string key = IAPServerValidator.Instance.validatorSettings.securityKey;
+            WebServers.Register(ReceiptValidationServer.Host, request =>
+            {
+                platforms.Add((string)JsonNode.Parse(DalraVoSecurity.DecryptStringAES((string)JsonNode.Parse(request.text)["data"], key))["meta"]["platform"]);
+                return settings.ValidationServer.Handle(request);
+            });
+            StoreStandIn.SetPaying(true);
+            game.Do("tap NoAds");
+            game.Do("wait 1");
+            game.Do("tap Restore");
+            game.Do("wait 1");
+            Assert.Equal(2, settings.ValidationServer.Receipts.Count);
+            Assert.True(NoAdsHandler.Instance.IsNoAdsPurchased());
+            Assert.Equal(new[] { "IPhonePlayer", "IPhonePlayer" }, platforms);
+            Assert.Equal("IPhonePlayer", (string)settings.CrossPromotionServer.Requests.Single()["meta"]["platform"]);
         }
 
         // A rewarded video asked for with none loaded still answers: the big button then starts a plain round.

@@ -83,9 +83,6 @@ namespace DalraVo.Crosspromotion
             advertisingId = null;
             headers["Content-Type"] = "application/json";
             runtimePlatform = Application.platform.ToString();
-            // This overwrites the real platform name, so every request reports Android whatever
-            // device it runs on.
-            runtimePlatform = RuntimePlatform.Android.ToString();
             Initialize();
 
             System.Action<string, bool, string> callBack = HandleAdvertisingIdentifierCallback;

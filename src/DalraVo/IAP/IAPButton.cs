@@ -5,7 +5,8 @@ using UnityEngine.UI;
 namespace DalraVo.IAP
 {
     /// <summary>
-    /// Purchase buttons buy productId. Restore buttons hide their own GameObject in Start.
+    /// Purchase buttons buy productId. Restore buttons hide their own GameObject in Start off
+    /// Apple platforms.
     /// </summary>
     [RequireComponent(typeof(Button))]
     [RequireComponent(typeof(CanvasGroup))]
@@ -48,9 +49,15 @@ namespace DalraVo.IAP
                     button.onClick.AddListener(this.Restore);
                 }
 
-                // Deactivating the GameObject hides the restore button entirely. It does not come
-                // back through ShowButton, which only changes the CanvasGroup.
-                gameObject.SetActive(false);
+                // Restore is forwarded on Apple platforms alone, so elsewhere deactivating the
+                // GameObject hides the button entirely. It does not come back through ShowButton,
+                // which only changes the CanvasGroup.
+                if (Application.platform != RuntimePlatform.IPhonePlayer &&
+                    Application.platform != RuntimePlatform.OSXPlayer &&
+                    Application.platform != RuntimePlatform.tvOS)
+                {
+                    gameObject.SetActive(false);
+                }
             }
         }
 

@@ -57,8 +57,6 @@ namespace DalraVo.IAP
             // Add throws if the key already exists, so Initialize must run only once per instance.
             headers.Add("Content-Type", "application/json");
             runtimePlatform = Application.platform.ToString();
-            // As in the cross-promotion handler, this overwrites the real platform with Android.
-            runtimePlatform = RuntimePlatform.Android.ToString();
             securityKey = validatorSettings.securityKey;
             requestTimeout = validatorSettings.requestTimeOut;
             validationMeta = new IAPValidationMeta(SystemInfo.deviceUniqueIdentifier, runtimePlatform, string.Empty,
