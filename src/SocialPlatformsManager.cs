@@ -105,6 +105,8 @@ public class SocialPlatformsManager : MonoBehaviour
 		{
 			Social.ReportScore(kills, leaderboardKill, (bool sended) =>
 			{
+				if (callback != null)
+					callback(sended);
 			});
 		}
 	}
@@ -116,6 +118,8 @@ public class SocialPlatformsManager : MonoBehaviour
 		{
 			Social.ReportScore(surviveTime, leaderboardSurvivalTime, (bool sended) =>
 			{
+				if (callback != null)
+					callback(sended);
 			});
 		}
 	}
@@ -127,6 +131,8 @@ public class SocialPlatformsManager : MonoBehaviour
 		{
 			Social.ReportScore(highScore, leaderboardHighScore, (bool sended) =>
 			{
+				if (callback != null)
+					callback(sended);
 			});
 		}
 	}
