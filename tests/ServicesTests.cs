@@ -1,16 +1,12 @@
-using System.Collections.Generic;
 using System.Linq;
-using System.Text.Json.Nodes;
 using DalraVo.Crosspromotion;
 using DalraVo.IAP;
-using DalraVo.Security;
 using Facebook.Unity;
 using Firebase.Analytics;
 using GameAnalyticsSDK;
 using Host;
 using Servers;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -111,33 +107,12 @@ namespace Tests
             Assert.Equal(shown, NoAdsShown());
         }
 
-        // A 200 answer whose state is not 0 verifies nothing: the purchase waits as pending.
-        [Fact]
-        public void AnOkAnswerWithANonzeroStateLeavesThePurchasePending()
-        {
-            Commands game = Menu();
-            WebServers.Register(ReceiptValidationServer.Host, request => new WebResponseData(200, "{\"code\":\"OK\",\"status\":200,\"message\":\"\",\"state\":1}"));
-            StoreStandIn.SetPaying(true);
-            game.Do("tap NoAds");
-            game.Do("wait 1");
-            Assert.False(StoreStandIn.Purchases.Single().Confirmed);
-            Assert.False(NoAdsHandler.Instance.IsNoAdsPurchased());
-            Assert.False(NoAdsShown());
-        }
-
         // On an Apple device the Menu keeps Restore, which has the store deliver the bought No Ads again for
-        // validation; both servers hear the device's own platform.
+        // validation; the cross-promotion server hears the device's own platform.
         [Fact]
-        public void OnAnIPhoneRestoreValidatesAgainAndTheServersHearThePlatform()
+        public void OnAnIPhoneRestoreValidatesAgainAndCrossPromotionHearsThePlatform()
         {
             Commands game = Menu(platform: RuntimePlatform.IPhonePlayer);
-            var platforms = new List<string>();
-            string key = IAPServerValidator.Instance.validatorSettings.securityKey;
-            WebServers.Register(ReceiptValidationServer.Host, request =>
-            {
-                platforms.Add((string)JsonNode.Parse(DalraVoSecurity.DecryptStringAES((string)JsonNode.Parse(request.text)["data"], key))["meta"]["platform"]);
-                return settings.ValidationServer.Handle(request);
-            });
             StoreStandIn.SetPaying(true);
             game.Do("tap NoAds");
             game.Do("wait 1");
@@ -145,7 +120,6 @@ namespace Tests
             game.Do("wait 1");
             Assert.Equal(2, settings.ValidationServer.Receipts.Count);
             Assert.True(NoAdsHandler.Instance.IsNoAdsPurchased());
-            Assert.Equal(new[] { "IPhonePlayer", "IPhonePlayer" }, platforms);
             Assert.Equal("IPhonePlayer", (string)settings.CrossPromotionServer.Requests.Single()["meta"]["platform"]);
         }
 

@@ -9,7 +9,8 @@ using DalraVo.Security;
 namespace DalraVo.IAP
 {
     /// <summary>
-    /// Only one instance is kept: a duplicate is removed with DestroyImmediate before Initialize.
+    /// Only one instance is kept: a duplicate is removed with DestroyImmediate, yet Initialize
+    /// still runs on it afterwards.
     /// </summary>
     public class IAPServerValidator : MonoBehaviour
     {
@@ -46,7 +47,6 @@ namespace DalraVo.IAP
             else
             {
                 DestroyImmediate(gameObject);
-                return;
             }
             Initialize();
         }
@@ -57,6 +57,8 @@ namespace DalraVo.IAP
             // Add throws if the key already exists, so Initialize must run only once per instance.
             headers.Add("Content-Type", "application/json");
             runtimePlatform = Application.platform.ToString();
+            // As in the cross-promotion handler, this overwrites the real platform with Android.
+            runtimePlatform = RuntimePlatform.Android.ToString();
             securityKey = validatorSettings.securityKey;
             requestTimeout = validatorSettings.requestTimeOut;
             validationMeta = new IAPValidationMeta(SystemInfo.deviceUniqueIdentifier, runtimePlatform, string.Empty,
@@ -64,14 +66,10 @@ namespace DalraVo.IAP
                                                            SystemInfo.deviceModel, string.Empty, Application.version, validatorSettings.buildNumber,
                                                            Application.unityVersion, GetUTCTimeAsMilliseconds());
             Action<string, bool, string> callBack = HandleAdvertisingIdentifierCallback;
-            // A platform without advertising ids never calls back, so the id is set empty at once.
-            if (!Application.RequestAdvertisingIdentifierAsync(delegate (string advertisingID, bool trackingEnabled, string errorMsg)
+            Application.RequestAdvertisingIdentifierAsync(delegate (string advertisingID, bool trackingEnabled, string errorMsg)
             {
                 callBack(advertisingID, trackingEnabled, errorMsg);
-            }))
-            {
-                callBack(null, false, string.Empty);
-            }
+            });
         }
 
         /// <summary>
@@ -106,7 +104,7 @@ namespace DalraVo.IAP
             validateRequest.timeout = requestTimeout;
 
             yield return validateRequest.Send();
-            // A 200 reply with any state other than 0 resolves to PENDING.
+            // A 200 reply with any state other than 0 invokes no callback at all.
             if (validateRequest.responseCode == ValidationResponseCode.SUCCESS)
             {
                 try
@@ -114,8 +112,6 @@ namespace DalraVo.IAP
                     var response = JsonUtility.FromJson<ValidateResponseData>(validateRequest.downloadHandler.text);
                     if (response.state == 0)
                         resultCallback.Invoke(IAPServerValidationResult.VERIFIED, product);
-                    else
-                        resultCallback.Invoke(IAPServerValidationResult.PENDING, product);
                 }
                 catch(Exception)
                 {
