@@ -17,11 +17,12 @@ namespace Tests
         Settings settings;
 
         // A returning player (some play time saved) on a fresh data folder: scene 1 opens on the Menu.
-        Commands Menu(Settings with = null)
+        Commands Menu(Settings with = null, RuntimePlatform platform = RuntimePlatform.Android)
         {
             settings = with ?? new Settings();
             settings.DataFolder = Game.NewDataFolder();
             Program.Start(settings);
+            Application.platform = platform;
             PlayerPrefs.SetFloat("TotalPlayTime", 10);
             return PlayScene();
         }
@@ -106,6 +107,32 @@ namespace Tests
             Assert.Equal(shown, NoAdsShown());
         }
 
+        // On an Apple device the Menu keeps Restore, which has the store deliver the bought No Ads again for
+        // validation; the cross-promotion server hears the device's own platform.
+        [Fact]
+        public void OnAnIPhoneRestoreValidatesAgainAndCrossPromotionHearsThePlatform()
+        {
+            Commands game = Menu(platform: RuntimePlatform.IPhonePlayer);
+            StoreStandIn.SetPaying(true);
+            game.Do("tap NoAds");
+            game.Do("wait 1");
+            game.Do("tap Restore");
+            game.Do("wait 1");
+            Assert.Equal(2, settings.ValidationServer.Receipts.Count);
+            Assert.True(NoAdsHandler.Instance.IsNoAdsPurchased());
+            Assert.Equal("IPhonePlayer", (string)settings.CrossPromotionServer.Requests.Single()["meta"]["platform"]);
+        }
+
+        // A rewarded video asked for with none loaded still answers: the big button then starts a plain round.
+        [Fact]
+        public void ARewardedVideoThatCannotShowStillAnswersItsCaller()
+        {
+            Commands game = Menu(new Settings { AdFill = false });
+            AdManager.Instance.ShowRewardedAd(AdManager.RewardedAdFrom.BigButton);
+            game.Do("wait 0.5");
+            Assert.Equal(UIScreenType.Game, UIScreenController.Instance.CurrentScreenType);
+        }
+
         [Fact]
         public void FilledCrossPromotionReportsTheClickAndOpensTheStorePage()
         {
@@ -117,6 +144,22 @@ namespace Tests
             game.Do("tap CrossPromo");
             game.Do("wait 1");
             Assert.Equal("req-1", (string)server.Clicks.Single()["data"]["req_id"]);
+            Assert.Equal(CrossPromotionServer.StoreUrl, Application.OpenedUrls.Single());
+        }
+
+        // A new session's ad request cuts a click report short; the next click is reported and opens the page.
+        [Fact]
+        public void AClickCutShortByANewSessionLeavesTheNextClickWorking()
+        {
+            Commands game = Menu();
+            CrossPromotionServer server = settings.CrossPromotionServer;
+            game.Do("tap CrossPromo");
+            game.Do("pause 61");
+            game.Do("wait 1");
+            game.Do("tap CrossPromo");
+            game.Do("wait 1");
+            Assert.Equal(2, server.Requests.Count);
+            Assert.Equal("req-2", (string)server.Clicks.Single()["data"]["req_id"]);
             Assert.Equal(CrossPromotionServer.StoreUrl, Application.OpenedUrls.Single());
         }
 
