@@ -17,6 +17,7 @@ public class CaptureScreenshot : MonoBehaviour
 	public int PaddingX;
 	public int PaddingY;
 	public SkinshotCanvas SkinshotCanvas;
+	public Texture2D Logo;
 
     public Texture2D ScreenshotWithLogoTexture { get { return m_ScreenshotWithLogoTexture; } }
     public Texture2D ScreenshotTexture { get { return m_ScreenshotTexture; } }
@@ -32,7 +33,8 @@ public class CaptureScreenshot : MonoBehaviour
 
 	/// <summary>
 	/// PaddingX and PaddingY are given in canvas units and scaled here to pixels once. PaddingY is
-	/// then moved down by one fifth of the screen height and used as the logo's y offset.
+	/// then moved down by one fifth of the screen height and used as the logo's y offset. The logo's
+	/// pixels are read into iconPixels once.
 	/// </summary>
 	void Awake()
 	{
@@ -50,6 +52,16 @@ public class CaptureScreenshot : MonoBehaviour
 		PaddingX = (int)(PaddingX * tempScale);
 		PaddingY = (int)(PaddingY * tempScale);
 		PaddingY -= (Screen.height / 5);
+
+		iconPixels = new Color[Logo.width][];
+		for (int x = 0; x < Logo.width; x++)
+		{
+			iconPixels[x] = new Color[Logo.height];
+			for (int y = 0; y < Logo.height; y++)
+			{
+				iconPixels[x][y] = Logo.GetPixel(x, y);
+			}
+		}
 	}
 
 	public void TakeScreenshotWithLogo()
@@ -68,14 +80,14 @@ public class CaptureScreenshot : MonoBehaviour
 		// frame.
 		yield return new WaitForEndOfFrame();
 
-		int height = Screen.height;
-		// Crops a centered 4:5 strip from full height. Example: height 1920 gives width 1536, and
-		// on a 1080-wide screen gap is -228.
+		// Crops a centered 4:5 strip from full height, or from full width where the screen is
+		// narrower. Example: a 1080x1920 screen gives 1080x1350, read from 285 up.
+		int height = Mathf.Min(Screen.height, Screen.width / 4 * 5);
 		int width = (height / 5) * 4;
 		int gap = (Screen.width - width) / 2;
 
 		m_ScreenshotWithLogoTexture = new Texture2D(width, height, TextureFormat.RGB24, false);
-		m_ScreenshotWithLogoTexture.ReadPixels(new Rect(gap, 0, width, height), 0, 0);
+		m_ScreenshotWithLogoTexture.ReadPixels(new Rect(gap, (Screen.height - height) / 2, width, height), 0, 0);
 
 
 		int i = 0;
@@ -87,8 +99,7 @@ public class CaptureScreenshot : MonoBehaviour
 		{
 			for (j = 0; j < iconPixels[i].Length; j++)
 			{
-				// Alpha-blends each logo pixel over the captured pixel. iconPixels is never
-				// assigned in this class.
+				// Alpha-blends each logo pixel over the captured pixel.
 				m_ScreenshotWithLogoTexture.SetPixel(iconGap + i, PaddingY + j, Color.Lerp(
 					m_ScreenshotWithLogoTexture.GetPixel(iconGap + i, PaddingY + j),
 					iconPixels[i][j],
@@ -113,18 +124,18 @@ public class CaptureScreenshot : MonoBehaviour
 
 		yield return new WaitForEndOfFrame();
 
-		int height = Screen.height;
-		// Integer division rounds height down to a multiple of 5, giving a square: 1921 gives
-		// 1920.
+		// The shorter side of the screen, centered. Integer division rounds it down to a multiple
+		// of 5, giving a square: 1921 gives 1920.
+		int height = Mathf.Min(Screen.height, Screen.width);
 		int width = (height / 5 * 5);
 		int gap = (Screen.width - width) / 2;
 
 		m_ScreenshotTexture = new Texture2D(width, height, TextureFormat.RGB24, false);
-		m_ScreenshotTexture.ReadPixels(new Rect(gap, 0, width, height), 0, 0);
+		m_ScreenshotTexture.ReadPixels(new Rect(gap, (Screen.height - height) / 2, width, height), 0, 0);
 		m_ScreenshotTexture.Apply();
 
 		// The raw capture is shown on the canvas and rendered again by CaptureCamera into
-		// m_CapturedTexture. The first texture is then replaced without being destroyed.
+		// m_CapturedTexture. The first texture is then destroyed and replaced.
 		ScreenshotCanvas.SetTexture(m_ScreenshotTexture);
 
 		ScreenshotCanvas.gameObject.SetActive(true);
@@ -136,6 +147,7 @@ public class CaptureScreenshot : MonoBehaviour
 		// ReadPixels reads from RenderTexture.active, so it must point at the capture target first
 		// and be cleared afterwards.
 		RenderTexture.active = m_CapturedTexture;
+		Destroy(m_ScreenshotTexture);
 		m_ScreenshotTexture = new Texture2D(m_CapturedTexture.width, m_CapturedTexture.height, TextureFormat.RGB24, false);
 		m_ScreenshotTexture.ReadPixels(new Rect(0, 0, m_CapturedTexture.width, m_CapturedTexture.height), 0, 0);
 		m_ScreenshotTexture.Apply();
@@ -234,7 +246,7 @@ public class CaptureScreenshot : MonoBehaviour
 
 	/// <summary>
 	/// GPUScale leaves the scaled image in the active render target, and ReadPixels here reads from
-	/// it. The render target is not restored afterwards.
+	/// it. The render target is then released and no longer active.
 	/// </summary>
 	public static Texture2D ScaledTexture(Texture2D src, int width, int height,
   FilterMode mode = FilterMode.Trilinear)
@@ -245,6 +257,8 @@ public class CaptureScreenshot : MonoBehaviour
 		Texture2D result = new Texture2D(width, height, TextureFormat.ARGB32, true);
 		result.Resize(width, height);
 		result.ReadPixels(texR, 0, 0, true);
+		Destroy(RenderTexture.active);
+		RenderTexture.active = null;
 		return result;
 	}
 

@@ -78,13 +78,14 @@ namespace Host
             Build.Add<CrossPromotionHandler>(Build.Node("CrossPromotionHandler"), "config", Build.Asset<CrossPromotionConfig>("CrossPromotionConfig"));
             Build.Add<Utils>(Build.Node("Utils"), "gameAnalyticObject", analytics, "iapObjectContainer", iap);
 
-            // The capture camera renders the hidden screenshot or skin-shot canvas into a 4:5 render texture.
+            // The capture camera renders the hidden screenshot or skin-shot canvas into a 4:5 render texture; the logo is blank.
             GameObject capture = Build.Node("CaptureScreenshot");
             var shot = new RenderTexture(720, 900, 24) { name = "CapturedTexture" };
             var camera = Build.Add<Camera>(Build.Node("CaptureCamera", capture.transform, false), "targetTexture", shot);
             Canvas screenshotCanvas = CaptureCanvas("ScreenshotCanvas", capture.transform, camera);
             Canvas skinshotCanvas = CaptureCanvas("SkinshotCanvas", capture.transform, camera);
             Build.Add<CaptureScreenshot>(capture, "CaptureCamera", camera, "m_CapturedTexture", shot, "PaddingX", 40, "PaddingY", 40,
+                "Logo", new Texture2D(160, 40) { name = "Logo" },
                 "ScreenshotCanvas", Build.Add<ScreenshotCanvas>(screenshotCanvas.gameObject, "Canvas", screenshotCanvas,
                     "ScreenshotImage", Build.Add<RawImage>(Build.Ui("ScreenshotImage", screenshotCanvas.transform))),
                 "SkinshotCanvas", Build.Add<SkinshotCanvas>(skinshotCanvas.gameObject, "skinShadow", Build.Image("SkinShadow", skinshotCanvas.transform),

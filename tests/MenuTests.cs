@@ -259,6 +259,8 @@ namespace Tests
             Until(game, UIScreenType.Screenshot);
             game.Do("tap Screenshot/Share");
             Assert.Same(CaptureScreenshot.instance.ScreenshotTexture, ShareStandIn.Shares.Last().Image);
+            // The raw screen capture the shot was rendered from is released.
+            Assert.True(CaptureScreenshot.instance.ScreenshotCanvas.ScreenshotImage.texture == null);
             game.Do("tap Screenshot/Close");
 
             game.Do("tap Social/Youtube");
@@ -267,6 +269,19 @@ namespace Tests
             game.Do("wait 0.1");
             Assert.Equal("Subscriber", ShareStandIn.Shares.Last().Image.name);
             Assert.Equal(3, ShareStandIn.Shares.Count);
+        }
+
+        [Fact]
+        public void LogoShotIsAStripOfTheScreenAndScalingReleasesItsTarget()
+        {
+            Commands game = Menu();
+            CaptureScreenshot capture = CaptureScreenshot.instance;
+            capture.TakeScreenshotWithLogo();
+            game.Do("wait 0.1");
+            Assert.Equal((1080, 1350), (capture.ScreenshotWithLogoTexture.width, capture.ScreenshotWithLogoTexture.height));
+
+            CaptureScreenshot.ScaledTexture(capture.ScreenshotWithLogoTexture, 108, 135);
+            Assert.True(RenderTexture.active == null);
         }
 
         [Fact]

@@ -135,6 +135,12 @@ namespace UnityEngine
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
         {
             Texture from = RenderTexture.active;
+            // As the engine does, a rect outside the screen or the active target logs an error; the pixels outside read black.
+            if (source.xMin < 0 || source.yMin < 0 || source.xMax > (from != null ? from.width : Screen.width)
+                || source.yMax > (from != null ? from.height : Screen.height))
+            {
+                Engine.Report(new ArgumentException("Trying to read pixel out of bounds"));
+            }
             Color32 blank = new Color32(0, 0, 0, 255);
             int sx = (int)source.x, sy = (int)source.y;
             for (int y = 0; y < (int)source.height; y++)
