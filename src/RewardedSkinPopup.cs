@@ -89,8 +89,8 @@ public class RewardedSkinPopup : MonoBehaviour
 		// A running countdown takes precedence over ad availability.
 		if (!RewardedSkinCountdown.Equals("None"))
 		{
-			// Parsed with the current culture, the same culture used to write it.
-			m_TempDate = Convert.ToDateTime(RewardedSkinCountdown);
+			// Stored in the invariant round-trip form.
+			m_TempDate = Utilities.ParseDate(RewardedSkinCountdown);
 			CountDownMessage.SetActive(true);
 			NoVideoMessage.SetActive(false);
 			WatchAdButton.gameObject.SetActive(false);
@@ -149,12 +149,12 @@ public class RewardedSkinPopup : MonoBehaviour
 		{
 			// Compares the start plus WatchAgainHourLimit against UTC; the stored start is also
 			// UTC.
-			double temp = DateTime.Compare(Convert.ToDateTime(RewardedSkinCountdown).AddHours(m_TimeLimit), DateTime.UtcNow);
+			double temp = DateTime.Compare(Utilities.ParseDate(RewardedSkinCountdown).AddHours(m_TimeLimit), DateTime.UtcNow);
 			if (temp > 0)
 			{
-				// Remaining time is shown as a time of day, so anything beyond 24 hours wraps; 25h
-				// 10m shows as 01:10:00.
-				CountDownMessageText.text = new DateTime((m_TempDate.AddHours(m_TimeLimit) - DateTime.UtcNow).Ticks).ToString("HH:mm:ss");
+				// Remaining time is shown in whole hours, so 25h 10m shows as 25:10:00.
+				TimeSpan left = m_TempDate.AddHours(m_TimeLimit) - DateTime.UtcNow;
+				CountDownMessageText.text = string.Format("{0:00}:{1:mm\\:ss}", (int)left.TotalHours, left);
 			}
 			else
 			{
@@ -206,7 +206,7 @@ public class RewardedSkinPopup : MonoBehaviour
 	{
 		if (RewardedSkinCountdown.Equals("None"))
 		{
-			RewardedSkinCountdown = DateTime.UtcNow.ToString();
+			RewardedSkinCountdown = DateTime.UtcNow.ToString("o");
 		}
 		RewardedSkinCounter++;
 	}
@@ -233,7 +233,7 @@ public class RewardedSkinPopup : MonoBehaviour
 		}
 		if (!RewardedSkinCountdown.Equals("None"))
 		{
-			m_TempDate = Convert.ToDateTime(RewardedSkinCountdown);
+			m_TempDate = Utilities.ParseDate(RewardedSkinCountdown);
 			CountDownMessage.SetActive(true);
 			NoVideoMessage.SetActive(false);
 			WatchAdButton.gameObject.SetActive(false);

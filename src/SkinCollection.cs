@@ -142,15 +142,15 @@ public class SkinCollection : MonoBehaviour
     {
         if (SkinStoreManager.LastDailyPlayDate == "None")
         {
-            SkinStoreManager.LastDailyPlayDate = DateTime.UtcNow.ToString();
+            SkinStoreManager.LastDailyPlayDate = DateTime.UtcNow.ToString("o");
         }
 
         // Dates are compared at day granularity in UTC. The counter goes up at most once per UTC
-        // day and is never reset here. The stored string is parsed with the current culture.
-        if (DateTime.UtcNow.Date > Convert.ToDateTime(SkinStoreManager.LastDailyPlayDate).Date)
+        // day and is never reset here. The stored string is in the invariant round-trip form.
+        if (DateTime.UtcNow.Date > Utilities.ParseDate(SkinStoreManager.LastDailyPlayDate).Date)
         {
             SkinStoreManager.ConsecutiveDailyPlay++;
-            SkinStoreManager.LastDailyPlayDate = DateTime.UtcNow.ToString();
+            SkinStoreManager.LastDailyPlayDate = DateTime.UtcNow.ToString("o");
         }
     }
 }

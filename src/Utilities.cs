@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using UnityEngine;
 
 public static class Utilities
@@ -18,6 +20,16 @@ public static class Utilities
 		if (degree < 0)
 			degree += 360f;
 		return degree;
+	}
+
+	/// <summary>
+	/// Reads a date stored in the invariant round-trip form ("o"); one stored before in the
+	/// culture's form is read with the current culture, as it was written.
+	/// </summary>
+	public static DateTime ParseDate(string date)
+	{
+		DateTime parsed;
+		return DateTime.TryParseExact(date, "o", CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out parsed) ? parsed : Convert.ToDateTime(date);
 	}
 
 	public static Vector2 DegtoVector2(float angle)

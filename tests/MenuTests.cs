@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -129,6 +130,33 @@ namespace Tests
             Until(game, UIScreenType.Menu);
             game.Do("tap Container/Play");
             Assert.Equal(Scenes.Skins()[0].MultipleSkinData[1].ShipTailColor, GameManager.Instance.Player.SkinData.ShipTailColor);
+        }
+
+        [Fact]
+        public void DailyPlayDateStillReadsAfterTheDeviceCultureChanges()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                string data = Game.NewDataFolder();
+                Commands game = Game.Start(data);
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                game.Do("tap Play");
+                game.Do("wait 0.1");
+                game.Do("quit");
+                game = Game.Start(data);
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                game.Do("tap Play");
+                game.Do("wait 0.1");
+                Assert.Equal(1, SkinStoreManager.ConsecutiveDailyPlay);
+                SkinStoreManager.LastDailyPlayDate = DateTime.UtcNow.AddDays(-1).ToString();
+                SkinCollection.Instance.DailyPlayCalculation();
+                Assert.Equal(2, SkinStoreManager.ConsecutiveDailyPlay);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
