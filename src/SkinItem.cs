@@ -237,9 +237,9 @@ public class SkinItem : MonoBehaviour
         if (skinIndex > 3)
         {
            var t_parent= transform.parent.gameObject;
-           // Because * binds before -, this is spacing + (width+spacing)*skinIndex - 3. For
-           // example, width 200, spacing 20 and index 5 give -(20 + 1100 - 3) = -1117 on x.
-           Vector2 b  = -(t_parent.GetComponent<GridLayoutGroup>().spacing.x+((transform.GetComponent<RectTransform>().sizeDelta.x + t_parent.GetComponent<GridLayoutGroup>().spacing.x)*skinIndex-3)) * v2PosX;
+           // This is spacing + (width+spacing)*(skinIndex-3). For example, width 200, spacing 20
+           // and index 5 give -(20 + 440) = -460 on x.
+           Vector2 b  = -(t_parent.GetComponent<GridLayoutGroup>().spacing.x+((transform.GetComponent<RectTransform>().sizeDelta.x + t_parent.GetComponent<GridLayoutGroup>().spacing.x)*(skinIndex-3))) * v2PosX;
 
            transform.parent.localPosition = b;
         }
@@ -281,10 +281,10 @@ public class SkinItem : MonoBehaviour
             
         }
 
-        itemImage.sprite = m_SkinSettings.SkinData.SkinSprite;
-        itemShadowImage.sprite = m_SkinSettings.SkinData.SkinSprite;
-        // multipleIndex starts at 0, so the stored SkinData is reset to the first variant on every
-        // start.
+        itemImage.sprite = m_SkinSettings.MultipleSkinData[multipleIndex].SkinSprite;
+        itemShadowImage.sprite = m_SkinSettings.MultipleSkinData[multipleIndex].SkinSprite;
+        // multipleIndex starts at 0, so the image and the stored SkinData are reset to the first
+        // variant on every start.
         m_SkinSettings.SetSkinData(m_SkinSettings.MultipleSkinData[multipleIndex]);
 
 

@@ -4,6 +4,7 @@ using System.Linq;
 using Host;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -130,6 +131,24 @@ namespace Tests
             Until(game, UIScreenType.Menu);
             game.Do("tap Container/Play");
             Assert.Equal(Scenes.Skins()[0].MultipleSkinData[1].ShipTailColor, GameManager.Instance.Player.SkinData.ShipTailColor);
+        }
+
+        [Fact]
+        public void SkinCardsStartOnTheImageOfTheirFirstColourAndScrollToACardPastTheFourth()
+        {
+            Commands game = Menu();
+            game.Do("tap Skin");
+            game.Do("tap Classic/Colors/Next");
+            game.Do("tap Skin/Close");
+            game.Do("tap Test");
+            game.Do("tap Play");
+            game.Do("wait 2");
+            game.Do("tap Skin");
+            Assert.Same(Scenes.Skins()[0].SkinData.SkinSprite, Commands.Find<Image>("Grid/Classic/Skin").Single().sprite);
+
+            SkinItem last = SkinCollection.Instance.skinItems.Last();
+            last.SetScreenPosition();
+            Assert.Equal(-(20 + 220 * (last.skinIndex - 3)), last.transform.parent.localPosition.x);
         }
 
         [Fact]
