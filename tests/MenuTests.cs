@@ -1,8 +1,10 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Host;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -129,6 +131,51 @@ namespace Tests
             Until(game, UIScreenType.Menu);
             game.Do("tap Container/Play");
             Assert.Equal(Scenes.Skins()[0].MultipleSkinData[1].ShipTailColor, GameManager.Instance.Player.SkinData.ShipTailColor);
+        }
+
+        [Fact]
+        public void SkinCardsStartOnTheImageOfTheirFirstColourAndScrollToACardPastTheFourth()
+        {
+            Commands game = Menu();
+            game.Do("tap Skin");
+            game.Do("tap Classic/Colors/Next");
+            game.Do("tap Skin/Close");
+            game.Do("tap Test");
+            game.Do("tap Play");
+            game.Do("wait 2");
+            game.Do("tap Skin");
+            Assert.Same(Scenes.Skins()[0].SkinData.SkinSprite, Commands.Find<Image>("Grid/Classic/Skin").Single().sprite);
+
+            SkinItem last = SkinCollection.Instance.skinItems.Last();
+            last.SetScreenPosition();
+            Assert.Equal(-(20 + 220 * (last.skinIndex - 3)), last.transform.parent.localPosition.x);
+        }
+
+        [Fact]
+        public void DailyPlayDateStillReadsAfterTheDeviceCultureChanges()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                string data = Game.NewDataFolder();
+                Commands game = Game.Start(data);
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                game.Do("tap Play");
+                game.Do("wait 0.1");
+                game.Do("quit");
+                game = Game.Start(data);
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                game.Do("tap Play");
+                game.Do("wait 0.1");
+                Assert.Equal(1, SkinStoreManager.ConsecutiveDailyPlay);
+                SkinStoreManager.LastDailyPlayDate = DateTime.UtcNow.AddDays(-1).ToString();
+                SkinCollection.Instance.DailyPlayCalculation();
+                Assert.Equal(2, SkinStoreManager.ConsecutiveDailyPlay);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -259,6 +306,8 @@ namespace Tests
             Until(game, UIScreenType.Screenshot);
             game.Do("tap Screenshot/Share");
             Assert.Same(CaptureScreenshot.instance.ScreenshotTexture, ShareStandIn.Shares.Last().Image);
+            // The raw screen capture the shot was rendered from is released.
+            Assert.True(CaptureScreenshot.instance.ScreenshotCanvas.ScreenshotImage.texture == null);
             game.Do("tap Screenshot/Close");
 
             game.Do("tap Social/Youtube");
@@ -267,6 +316,19 @@ namespace Tests
             game.Do("wait 0.1");
             Assert.Equal("Subscriber", ShareStandIn.Shares.Last().Image.name);
             Assert.Equal(3, ShareStandIn.Shares.Count);
+        }
+
+        [Fact]
+        public void LogoShotIsAStripOfTheScreenAndScalingReleasesItsTarget()
+        {
+            Commands game = Menu();
+            CaptureScreenshot capture = CaptureScreenshot.instance;
+            capture.TakeScreenshotWithLogo();
+            game.Do("wait 0.1");
+            Assert.Equal((1080, 1350), (capture.ScreenshotWithLogoTexture.width, capture.ScreenshotWithLogoTexture.height));
+
+            CaptureScreenshot.ScaledTexture(capture.ScreenshotWithLogoTexture, 108, 135);
+            Assert.True(RenderTexture.active == null);
         }
 
         [Fact]
