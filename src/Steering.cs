@@ -86,9 +86,9 @@ public class Steering : MonoBehaviour
 	{
 		// project forward in time as function of distance divided by speed/time
 		// two entities with opposite vectors will cancel out this time step
-		float scaledDistance = Vector2.Distance(targetPosition, position) / speed * Time.deltaTime;
+		float scaledDistance = Vector2.Distance(targetPosition, position) / speed;
 		// direction times speed with scaledDistance predicts the position of our pursuit target
-		Vector2 predictedTarget = targetPosition + (targetDirection * targetSpeed * Time.deltaTime * scaledDistance);
+		Vector2 predictedTarget = targetPosition + (targetDirection * targetSpeed * scaledDistance);
 		return Flee(direction, predictedTarget, position, speed);
 	}
 	//--------------------------------------------------
