@@ -105,8 +105,7 @@ public class MenuScreen : UIScreen
         // Label derived from the configured bonus, e.g. a count of 3 reads "+3 MISSILES".
         StartStrongerExtraText.text = string.Format("+{0} MISSILES", GameManager.Instance.Values.ShipExtraMissileCount);
         // The restore button stays on Apple platforms alone, where IAPButton forwards restores.
-        m_RestoreIAPButton.gameObject.SetActive(Application.platform == RuntimePlatform.IPhonePlayer ||
-            Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.tvOS);
+        m_RestoreIAPButton.gameObject.SetActive(DalraVo.IAP.IAPButton.IsRestorePlatform);
         // On devices without vibration the toggle is hidden and the setting forced off, so the
         // game never tries to vibrate.
         if (!SystemInfo.supportsVibration) {

@@ -28,6 +28,17 @@ namespace DalraVo.IAP
             Restore,
         }
 
+        // Apple platforms, the only ones where restores are forwarded and the restore button shows.
+        public static bool IsRestorePlatform
+        {
+            get
+            {
+                return Application.platform == RuntimePlatform.IPhonePlayer ||
+                    Application.platform == RuntimePlatform.OSXPlayer ||
+                    Application.platform == RuntimePlatform.tvOS;
+            }
+        }
+
         protected void Start()
         {
             if (buttonType == ButtonType.Purchase)
@@ -52,9 +63,7 @@ namespace DalraVo.IAP
                 // Restore is forwarded on Apple platforms alone, so elsewhere deactivating the
                 // GameObject hides the button entirely. It does not come back through ShowButton,
                 // which only changes the CanvasGroup.
-                if (Application.platform != RuntimePlatform.IPhonePlayer &&
-                    Application.platform != RuntimePlatform.OSXPlayer &&
-                    Application.platform != RuntimePlatform.tvOS)
+                if (!IsRestorePlatform)
                 {
                     gameObject.SetActive(false);
                 }
@@ -111,9 +120,7 @@ namespace DalraVo.IAP
             {
                 // Restore is forwarded only on Apple platforms. Elsewhere the tap just logs a
                 // warning.
-                if (Application.platform == RuntimePlatform.IPhonePlayer ||
-                    Application.platform == RuntimePlatform.OSXPlayer ||
-                    Application.platform == RuntimePlatform.tvOS)
+                if (IsRestorePlatform)
                 {
                     IAPStoreManager.Instance.RestorePurchase();
                 }
