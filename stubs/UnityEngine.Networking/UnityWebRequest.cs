@@ -49,7 +49,7 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : System.IDisposable
     {
         private int m_SentFrame = -1;
         private bool m_Done;
@@ -77,6 +77,13 @@ namespace UnityEngine.Networking
         {
             m_SentFrame = Time.frameCount;
             return new UnityWebRequestAsyncOperation(this);
+        }
+
+        // Nothing native to free off-engine: the request lets go of its handlers, as the engine's does.
+        public void Dispose()
+        {
+            uploadHandler = null;
+            downloadHandler = null;
         }
 
         // Called while something waits on the request; completes it once a frame has passed.

@@ -292,6 +292,7 @@ namespace DalraVo.Crosspromotion
                 Debug.Log(string.Format("unknown response -> code : {0} - text : {1}", request.responseCode,
                     string.IsNullOrEmpty(request.downloadHandler.text) ? request.error : request.downloadHandler.text));
             }
+            request.Dispose();
         }
 
         /// <summary>
@@ -396,6 +397,7 @@ namespace DalraVo.Crosspromotion
                             Debug.Log(string.Format("crosspromo click error : {0}", e.Message));
                         }
                     }
+                    request.Dispose();
                     // The store page opens whatever the report's outcome, including a timeout or a
                     // non-200 reply.
                     if (url != null)
