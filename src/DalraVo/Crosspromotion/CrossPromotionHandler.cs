@@ -85,14 +85,10 @@ namespace DalraVo.Crosspromotion
             runtimePlatform = Application.platform.ToString();
             Initialize();
 
-            System.Action<string, bool, string> callBack = HandleAdvertisingIdentifierCallback;
             // A platform without advertising ids never calls back, so the id is set empty at once.
-            if (!Application.RequestAdvertisingIdentifierAsync(delegate (string advertisingID, bool trackingEnabled, string errorMsg)
+            if (!Application.RequestAdvertisingIdentifierAsync(HandleAdvertisingIdentifierCallback))
             {
-                callBack(advertisingID, trackingEnabled, errorMsg);
-            }))
-            {
-                callBack(null, false, string.Empty);
+                HandleAdvertisingIdentifierCallback(null, false, string.Empty);
             }
         }
 
