@@ -674,9 +674,9 @@ public class Ship : MonoBehaviour
     public bool IsInAttackRange(Vector2 otherPosition)
     {
         float shipAngle = Utilities.DegFromVector2(MoveDirection);
-        float otherShipHalf = Vector2.Distance(otherPosition, Position);
+        float distance = Vector2.Distance(otherPosition, Position);
         float angleBetweenShips = Utilities.Angle(Position, otherPosition);
-        if (otherShipHalf <= AttackRange && Utilities.IsInAngleRange((int)shipAngle, (int)angleBetweenShips, AttackAngle))
+        if (distance <= AttackRange && Utilities.IsInAngleRange((int)shipAngle, (int)angleBetweenShips, AttackAngle))
         {
             return true;
         }
