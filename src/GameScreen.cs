@@ -67,7 +67,6 @@ public class GameScreen : UIScreen
 		// Subscribes in Start because GameManager.Instance.Player must already exist.
 		AbilityButton.OnClick += GameManager.Instance.Player.UseStealthAbility;
 		AbilityButton.OnUnavailable += AbilityButton_OnUnavailable;
-		var abBtnTransform = (RectTransform)AbilityButton.transform;
 	}
 	public void SetDangerZoneStatus(bool isActive)
 	{

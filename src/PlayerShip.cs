@@ -135,7 +135,6 @@ public class PlayerShip : Ship
 
     protected override void SetScore(int value)
     {
-        int lastScore = Score;
         base.SetScore(value);
         UIScreenController.Instance.GameScreen.SetScoreText(value);
     }
