@@ -55,9 +55,9 @@ public class GameScreen : UIScreen
 		m_RootCanvasRect = GetComponent<Canvas>().rootCanvas.GetComponent<RectTransform>();
 		// Uses the root canvas height for both sides; an integer divided by 5 and multiplied by 5
 		// rounds down to a multiple of 5, for example 1923 becomes 1920.
-		int screenWidth = (int) m_RootCanvasRect.sizeDelta.y;
-		int screenBorder = (screenWidth / 5) * 5;
-		ScreenshotHolderRect.sizeDelta = new Vector2(screenBorder, screenWidth);
+		int screenHeight = (int) m_RootCanvasRect.sizeDelta.y;
+		int holderWidth = (screenHeight / 5) * 5;
+		ScreenshotHolderRect.sizeDelta = new Vector2(holderWidth, screenHeight);
 		this.TakeScreenshotButton.OnButtonClicked += Handle_TakeScreenshotButtonClick;
         WebGlConfigrations();
 	}
