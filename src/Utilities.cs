@@ -14,9 +14,8 @@ public static class Utilities
 
 	public static float DegFromVector2(Vector2 p_vector2)
 	{
-		// 57.29578 is degrees per radian; the result is shifted into 0 to 360, so (0,-1) gives
-		// 270.
-		float degree = Mathf.Atan2(p_vector2.y, p_vector2.x) * 57.29578f;
+		// The result is shifted into 0 to 360, so (0,-1) gives 270.
+		float degree = Mathf.Atan2(p_vector2.y, p_vector2.x) * Mathf.Rad2Deg;
 		if (degree < 0)
 			degree += 360f;
 		return degree;
@@ -53,7 +52,7 @@ public static class Utilities
 	{
 		// Bearing from vec1 toward vec2 in 0 to 360, since subtracting 180 flips the direction;
 		// vec1 (0,0) and vec2 (1,0) give 0.
-		float angle = Mathf.Atan2(vec1.y - vec2.y, vec1.x - vec2.x) * 57.29578f - 180f;
+		float angle = Mathf.Atan2(vec1.y - vec2.y, vec1.x - vec2.x) * Mathf.Rad2Deg - 180f;
 		
 		// Fix for resulting angles being negative instead of between 0-360
 		if (angle < 0f)
