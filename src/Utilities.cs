@@ -67,28 +67,28 @@ public static class Utilities
 	/// </summary>
 	public static bool IsInAngleRange(int angle, int targetAngle, float angleRange)
 	{
-		int angle_half_angleRange = (int)(angle - (angleRange / 2.0f));
-		int angle_angleRange = (int)(angle + (angleRange / 2.0f));
-		if (angle_half_angleRange < 0) angle_half_angleRange += 360;
-		if (angle_angleRange >= 360) angle_angleRange -= 360;
+		int rangeStart = (int)(angle - (angleRange / 2.0f));
+		int rangeEnd = (int)(angle + (angleRange / 2.0f));
+		if (rangeStart < 0) rangeStart += 360;
+		if (rangeEnd >= 360) rangeEnd -= 360;
 
 		if (angleRange < 180)
 		{
 			// A span wider than angleRange means the window crossed 0, so it is the union of two
 			// sides rather than one interval.
-			if (Mathf.Abs(angle_angleRange - angle_half_angleRange) > angleRange)
-				return (targetAngle <= angle_angleRange || targetAngle >= angle_half_angleRange);
+			if (Mathf.Abs(rangeEnd - rangeStart) > angleRange)
+				return (targetAngle <= rangeEnd || targetAngle >= rangeStart);
 			else
-				return (targetAngle <= angle_angleRange && targetAngle >= angle_half_angleRange);
+				return (targetAngle <= rangeEnd && targetAngle >= rangeStart);
 		}
 		else
 		{
 			// Ranges of 180 or more are tested as the complement: outside the opposite window of
 			// width 360 - angleRange.
-			float angle_angleRange2 = angle - 180;
-			angle_angleRange2 = angle_angleRange2 < 0 ? 360f + angle_angleRange2 : angle_angleRange2;
+			float oppositeAngle = angle - 180;
+			oppositeAngle = oppositeAngle < 0 ? 360f + oppositeAngle : oppositeAngle;
 						
-			return !(IsInAngleRange((int)angle_angleRange2, targetAngle, 360.0f - angleRange));
+			return !(IsInAngleRange((int)oppositeAngle, targetAngle, 360.0f - angleRange));
 		}
 	}
 
