@@ -217,15 +217,15 @@ public class AnalogController : MonoBehaviour, IBeginDragHandler, IDragHandler, 
             {
                 // Beyond the radius the stick is clamped to the circle edge; Atan covers only
                 // -90..90 degrees, so negative x flips the result to the left half.
-                float constant = Mathf.Atan(jsPos.y / jsPos.x);
+                float angle = Mathf.Atan(jsPos.y / jsPos.x);
 
                 if (jsPos.x < 0)
                 {
-                    this.gameObject.transform.localPosition = new Vector3(MAX_DISTANCE * - Mathf.Cos(constant), MAX_DISTANCE * -Mathf.Sin(constant), 0);
+                    this.gameObject.transform.localPosition = new Vector3(MAX_DISTANCE * - Mathf.Cos(angle), MAX_DISTANCE * -Mathf.Sin(angle), 0);
                 }
                 else
                 {
-                    this.gameObject.transform.localPosition = new Vector3(MAX_DISTANCE * Mathf.Cos(constant), MAX_DISTANCE * Mathf.Sin(constant), 0);
+                    this.gameObject.transform.localPosition = new Vector3(MAX_DISTANCE * Mathf.Cos(angle), MAX_DISTANCE * Mathf.Sin(angle), 0);
                 }
             }
             this.gameObject.transform.localScale = new Vector3(1.25f, 1.25f, 1);
