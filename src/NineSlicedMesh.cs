@@ -52,13 +52,13 @@ public class NineSlicedMesh : MonoBehaviour
             new Vector3(half, half, 0)
         };
 
-        int innwe = innerSize / 2;
+        int innerHalf = innerSize / 2;
         this.inners = new Vector3[]
         {
-            new Vector3(-innwe, -innwe, 0),
-            new Vector3(innwe, -innwe, 0),
-            new Vector3(-innwe, innwe, 0),
-            new Vector3(innwe, innwe, 0)
+            new Vector3(-innerHalf, -innerHalf, 0),
+            new Vector3(innerHalf, -innerHalf, 0),
+            new Vector3(-innerHalf, innerHalf, 0),
+            new Vector3(innerHalf, innerHalf, 0)
         };
 
         this.m_OuterColor = outerColor;
