@@ -59,20 +59,20 @@ public class Leaderboard : MonoBehaviour
 
 	public void Update()
 	{
-		var singleIndex = 0;
+		var aliveCount = 0;
 		foreach (var ship in GameManager.Instance.Ships)
 		{
 			if (ship.IsAlive)
 			{
-				m_ShipInfos[singleIndex].index = ship.Index;
-				m_ShipInfos[singleIndex].value = ship.Score;
+				m_ShipInfos[aliveCount].index = ship.Index;
+				m_ShipInfos[aliveCount].value = ship.Score;
 
-				singleIndex++;
+				aliveCount++;
 			}
 		}
 
 		// Slots beyond the live ships are marked empty with index -1.
-		for (int i = singleIndex; i < m_ShipInfos.Count; i++)
+		for (int i = aliveCount; i < m_ShipInfos.Count; i++)
 		{
 			m_ShipInfos[i].Reset();
 		}
