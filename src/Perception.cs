@@ -76,7 +76,7 @@ public class Perception : MonoBehaviour
         Missile missile;
         for (int i = 0; i < colliderCount; i++)
         {
-            if (colliders[i].CompareTag("Ship"))
+            if (colliders[i].CompareTag(GameTags.ShipTag))
             {
                 ship = colliders[i].GetComponent<Ship>();
                 // Ships and missiles from the owner itself are dropped by comparing Index.
@@ -84,17 +84,17 @@ public class Perception : MonoBehaviour
                 if (ship.Index != owner.Index)
                     ships.Add(ship);
             }
-            else if (colliders[i].CompareTag("Missile"))
+            else if (colliders[i].CompareTag(GameTags.MissileTag))
             {
                 missile = colliders[i].GetComponent<Missile>();
                 if (!missile.HasOwner || missile.Owner.Index != owner.Index)
                     missiles.Add(missile);
             }
-            else if (colliders[i].CompareTag("Obstacle"))
+            else if (colliders[i].CompareTag(GameTags.ObstacleTag))
             {
                 obstacles.Add(colliders[i]);
             }
-            else if (colliders[i].CompareTag("HealthBox"))
+            else if (colliders[i].CompareTag(GameTags.HealthBoxTag))
             {
                 healthBoxPositions.Add(colliders[i].transform.position);
             }

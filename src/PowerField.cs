@@ -68,7 +68,7 @@ public class PowerField : MonoBehaviour
     void OnTriggerEnter2D(Collider2D other)
     {
         // Once activated the field destroys missiles; before that only a ship can activate it.
-        if (m_Trigerred && other.CompareTag("Missile"))
+        if (m_Trigerred && other.CompareTag(GameTags.MissileTag))
         {
             var missile = other.GetComponent<Missile>();
             // Explosion sits on the line between centres, split by the radii: radii 2 and 1 put it
@@ -78,7 +78,7 @@ public class PowerField : MonoBehaviour
                 explosion.Initialize(Rigidbody2D.position + (missile.Position - Rigidbody2D.position) * (m_Collider2D.radius / (m_Collider2D.radius + missile.Collider2D.radius)));
             missile.Kill(false);
         }
-        else if (!m_Trigerred && other.CompareTag("Ship"))
+        else if (!m_Trigerred && other.CompareTag(GameTags.ShipTag))
         {
             SetAnimation();
             m_Visual.DOLocalRotate(new Vector3(0, 0, 360), 10, RotateMode.FastBeyond360).SetLoops(-1).SetEase(Ease.Linear);

@@ -604,7 +604,7 @@ public class Ship : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        if (other.CompareTag("Missile"))
+        if (other.CompareTag(GameTags.MissileTag))
         {
             var missile = other.GetComponent<Missile>();
             if (missile.IsActivated)
@@ -621,7 +621,7 @@ public class Ship : MonoBehaviour
                 }
             }
         }
-        else if (other.CompareTag("CollectibleMissile"))
+        else if (other.CompareTag(GameTags.CollectibleMissilleTag))
         {
             // A pickup at full load is still consumed and returned to its pool.
             if (MissileCount + 1 <= MaxMissileCount)
@@ -630,7 +630,7 @@ public class Ship : MonoBehaviour
             }
             CollectibleMissilePool.Instance.ReturnItem(other.GetComponent<CollectibleMissile>());
         }
-        else if (other.CompareTag("HealthBox"))
+        else if (other.CompareTag(GameTags.HealthBoxTag))
         {
             SetHealth(Health + GameManager.Instance.Values.HealthBoxCollectAmount);
             HealthBoxPool.Instance.ReturnItem(other.GetComponent<HealthBox>());
