@@ -55,9 +55,9 @@ public class GameScreen : UIScreen
 		m_RootCanvasRect = GetComponent<Canvas>().rootCanvas.GetComponent<RectTransform>();
 		// Uses the root canvas height for both sides; an integer divided by 5 and multiplied by 5
 		// rounds down to a multiple of 5, for example 1923 becomes 1920.
-		int screenWidth = (int) m_RootCanvasRect.sizeDelta.y;
-		int screenBorder = (screenWidth / 5) * 5;
-		ScreenshotHolderRect.sizeDelta = new Vector2(screenBorder, screenWidth);
+		int screenHeight = (int) m_RootCanvasRect.sizeDelta.y;
+		int holderWidth = (screenHeight / 5) * 5;
+		ScreenshotHolderRect.sizeDelta = new Vector2(holderWidth, screenHeight);
 		this.TakeScreenshotButton.OnButtonClicked += Handle_TakeScreenshotButtonClick;
         WebGlConfigrations();
 	}
@@ -67,7 +67,6 @@ public class GameScreen : UIScreen
 		// Subscribes in Start because GameManager.Instance.Player must already exist.
 		AbilityButton.OnClick += GameManager.Instance.Player.UseStealthAbility;
 		AbilityButton.OnUnavailable += AbilityButton_OnUnavailable;
-		var abBtnTransform = (RectTransform)AbilityButton.transform;
 	}
 	public void SetDangerZoneStatus(bool isActive)
 	{
