@@ -371,11 +371,11 @@ public class TestSettingTabManager : MonoBehaviour
     /// </summary>
     public TestSettingTab GetTabByType(Type type)
     {
-        foreach (var m_TestSetting in m_TestSettingTabs)
+        foreach (var tab in m_TestSettingTabs)
         {
-            if (m_TestSetting.GetComponent(type) != null)
+            if (tab.GetComponent(type) != null)
             {
-                return m_TestSetting;
+                return tab;
             }
         }
 
