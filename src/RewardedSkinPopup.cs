@@ -149,8 +149,7 @@ public class RewardedSkinPopup : MonoBehaviour
 		{
 			// Compares the start plus WatchAgainHourLimit against UTC; the stored start is also
 			// UTC.
-			double temp = DateTime.Compare(Utilities.ParseDate(RewardedSkinCountdown).AddHours(m_TimeLimit), DateTime.UtcNow);
-			if (temp > 0)
+			if (DateTime.Compare(Utilities.ParseDate(RewardedSkinCountdown).AddHours(m_TimeLimit), DateTime.UtcNow) > 0)
 			{
 				// Remaining time is shown in whole hours, so 25h 10m shows as 25:10:00.
 				TimeSpan left = m_TempDate.AddHours(m_TimeLimit) - DateTime.UtcNow;
