@@ -27,7 +27,7 @@ public class RewardedSkinPopup : MonoBehaviour
 	private int m_SkinLimit;
 	private double m_TimeLimit;
 	private string m_SkinName;
-	private DateTime m_TempDate;
+	private DateTime m_CountdownStartDate;
 	[SerializeField]
 	private CanvasGroup m_CanvasGroup;
 
@@ -90,7 +90,7 @@ public class RewardedSkinPopup : MonoBehaviour
 		if (!RewardedSkinCountdown.Equals("None"))
 		{
 			// Stored in the invariant round-trip form.
-			m_TempDate = Utilities.ParseDate(RewardedSkinCountdown);
+			m_CountdownStartDate = Utilities.ParseDate(RewardedSkinCountdown);
 			CountDownMessage.SetActive(true);
 			NoVideoMessage.SetActive(false);
 			WatchAdButton.gameObject.SetActive(false);
@@ -152,7 +152,7 @@ public class RewardedSkinPopup : MonoBehaviour
 			if (DateTime.Compare(Utilities.ParseDate(RewardedSkinCountdown).AddHours(m_TimeLimit), DateTime.UtcNow) > 0)
 			{
 				// Remaining time is shown in whole hours, so 25h 10m shows as 25:10:00.
-				TimeSpan left = m_TempDate.AddHours(m_TimeLimit) - DateTime.UtcNow;
+				TimeSpan left = m_CountdownStartDate.AddHours(m_TimeLimit) - DateTime.UtcNow;
 				CountDownMessageText.text = string.Format("{0:00}:{1:mm\\:ss}", (int)left.TotalHours, left);
 			}
 			else
@@ -232,7 +232,7 @@ public class RewardedSkinPopup : MonoBehaviour
 		}
 		if (!RewardedSkinCountdown.Equals("None"))
 		{
-			m_TempDate = Utilities.ParseDate(RewardedSkinCountdown);
+			m_CountdownStartDate = Utilities.ParseDate(RewardedSkinCountdown);
 			CountDownMessage.SetActive(true);
 			NoVideoMessage.SetActive(false);
 			WatchAdButton.gameObject.SetActive(false);
