@@ -239,9 +239,9 @@ public class SkinItem : MonoBehaviour
            var t_parent= transform.parent.gameObject;
            // This is spacing + (width+spacing)*(skinIndex-3). For example, width 200, spacing 20
            // and index 5 give -(20 + 440) = -460 on x.
-           Vector2 b  = -(t_parent.GetComponent<GridLayoutGroup>().spacing.x+((transform.GetComponent<RectTransform>().sizeDelta.x + t_parent.GetComponent<GridLayoutGroup>().spacing.x)*(skinIndex-3))) * v2PosX;
+           Vector2 scrollPosition = -(t_parent.GetComponent<GridLayoutGroup>().spacing.x+((transform.GetComponent<RectTransform>().sizeDelta.x + t_parent.GetComponent<GridLayoutGroup>().spacing.x)*(skinIndex-3))) * v2PosX;
 
-           transform.parent.localPosition = b;
+           transform.parent.localPosition = scrollPosition;
         }
     }
     
