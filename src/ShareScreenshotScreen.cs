@@ -45,7 +45,7 @@ public class ShareScreenshotScreen : UIScreen
 
     public void ShareOnInstagram()
     {
-        if ((Texture2D)SSImage.texture != null)
+        if (SSImage.texture != null)
         {
             AnalyticManager.SendEvent("UI_Button_ScreenshotPopup_Share");
             AnalyticManager.LogUI_ButtonEvent("ScreenshotPopup", "Share");
