@@ -423,16 +423,7 @@ public class Perception : MonoBehaviour
 
     private float GetTimeForKill(Ship attacker, Ship target)
     {
-        float time = 100;
-        float distanceToTarget = Vector2.Distance(attacker.Position, target.Position);
-
-        if (distanceToTarget < attacker.AttackRange)
-        {
-            float hitcount = Mathf.CeilToInt(target.Health / attacker.AttackDamage);
-            time = Mathf.Min(hitcount, attacker.MissileCount) * attacker.AttackCoolDown + Mathf.Max(hitcount - attacker.MissileCount, 0) * GameManager.Instance.Values.ShipReloadCoolDown;
-        }
-
-        return time;
+        return GetTimeForKill(attacker, target, Vector2.Distance(attacker.Position, target.Position));
     }
 
     private bool IsEnemyInPerception(Ship ship)
